@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum AIMoveType : int
+{
+    stand,
+    walk,
+    run
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum AMode : int
+{
+    none,
+    stand,
+    run,
+    jumping,
+    falling
+    }
+    ;

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public interface AStarTraveller {
+    int travelLayers { get; set; }
+}

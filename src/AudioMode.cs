@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum AudioMode : int
+{
+    off, sfx, on
+}

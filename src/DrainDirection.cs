@@ -1,0 +1,3 @@
+public enum DrainDirection : int {
+    up, down, left, right
+}

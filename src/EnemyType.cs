@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum EnemyType : int
+{
+    eel,warrior,spider
+}

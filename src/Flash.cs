@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Flash : MonoBehaviour
+{
+    private void HitByBullet()
+    {
+        SendMessage("OnHit");
+    }
+}

@@ -1,0 +1,5 @@
+using System.Collections.Generic;
+
+public interface GraphNode<MainType> {
+    List<MainType> connections { get; }
+}

@@ -1,0 +1,3 @@
+public enum HitType : int {
+    astroid, mine, warrior, eel, spider
+}

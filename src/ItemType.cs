@@ -1,0 +1,4 @@
+public enum ItemType : int
+{
+    none, shieldStandard, shieldPower, shieldMega, map, flight, speed, bounce, experience
+}

@@ -1,0 +1,3 @@
+public enum LevelStatus : int {
+    available, locked, finished
+}

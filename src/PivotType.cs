@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public enum PivotType : int {
+    none, fixedAlign, freeAlign
+}

@@ -1,0 +1,3 @@
+public enum PlanetHitType : int {
+    sword, bite, explosion
+}

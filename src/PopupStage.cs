@@ -1,0 +1,3 @@
+public enum PopupStage {
+    start, next, done
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class RandomForce : MonoBehaviour
+{
+	public float force = 200;
+
+	void Awake ()
+	{
+		Vector3 direction = Random.onUnitSphere;
+		rigidbody.AddForceAtPosition (direction * force, Random.onUnitSphere);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RandomRotation : MonoBehaviour
+{
+	void Awake ()
+	{
+		transform.rotation = Random.rotation;
+	}
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public enum RoadConnectivity : int {
+    fullConnect, oneWay
+}

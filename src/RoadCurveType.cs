@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public enum RoadCurveType : int {
+    curved, straight, roundabout
+}

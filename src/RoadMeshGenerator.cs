@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface RoadMeshGenerator {
+    Bezier[] debugData { get; }
+    void GenerateNodeMesh(RoadNode node);
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SelectionRadius : Radius {
+	private void Awake()
+	{
+		tag = "SelectionRadius";
+	}
+}

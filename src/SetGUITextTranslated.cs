@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class SetGUITextTranslated : MonoBehaviour {
+	public string id;
+	public string topic;
+	
+	private Translator translator;
+	
+	private System.Collections.IEnumerator Start()
+	{
+		translator = Languages.GetTranslator();
+		yield return Languages.WaitForTranslator();
+			
+		guiText.text = translator.Translate(id);
+	}
+}

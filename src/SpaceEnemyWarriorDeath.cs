@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SpaceEnemyWarriorDeath : MonoBehaviour {
+	void Die() {
+		GetComponent<SpaceEnemy>().Deactivate();
+	}
+}

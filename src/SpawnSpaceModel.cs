@@ -1,0 +1,13 @@
+using UnityEngine;
+public class SpawnSpaceModel : MonoBehaviour 
+{
+	void Start () 
+	{
+		
+	}
+	
+	void Update () 
+	{	
+		
+	}
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public interface StatusScript {
+    StatusMode statusMode { get; }
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public interface Targeter {
+    void OnTargetAcquired(Eyes target);
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum TextureMode : int
+{
+	wrapDistance, wrapX, wrapY
+}
