@@ -152,7 +152,7 @@ public class AIObject : RangeBase, Targeter {
 		// Recorded so that coming back into range later puts the AI straight into the dead state.
 		dead = true;
 
-		if(state != AIState.inactive) {
+		if(state != AIState.asleep) {
 			AttemptStateSwitch(AIState.dead);
 		}
 	}
@@ -161,7 +161,7 @@ public class AIObject : RangeBase, Targeter {
 		if(dead) {
 			AttemptStateSwitch(AIState.dead);
 		}
-		else if (state == AIState.inactive) {
+		else if (state == AIState.asleep) {
 			AttemptStateSwitch(AIState.idle);
 		}
 	}

@@ -8,4 +8,5 @@ public interface Bullet
 
     void Ignore(Collider c);
     void Ignore(GameObject go);
+    void Abort();
 }

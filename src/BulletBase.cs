@@ -57,4 +57,8 @@ public class BulletBase : MonoBehaviour, Bullet {
 			}
 		}
 	}
+
+	// Stops a projectile's flight; a bullet that does not fly has nothing to stop.
+	public virtual void Abort() {
+	}
 }

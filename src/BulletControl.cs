@@ -27,7 +27,7 @@ public class BulletControl : BulletBase {
         Utils.SafeDestroy(gameObject);
     }
     
-    public void Abort() {
+    public override void Abort() {
         rigidbody.velocity = Vector3.zero;
         abort = true;
     }

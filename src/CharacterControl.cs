@@ -17,7 +17,7 @@ public class CharacterControl : MonoBehaviour {
 	Transform parent;
 
 	void Start () {
-		spline = Hierarchy.GetComponentInParents<FollowSpline> (transform);
+		spline = Utils.GetComponentInParents<FollowSpline> (transform);
 		props = GetComponentInChildren<AnimationProperties> ();
 		anim = GetComponentInChildren<Animation> ();
 		maxWidth = maxHeight * Camera.main.aspect;

@@ -27,8 +27,8 @@ public class GameMusic : MonoBehaviour
         levelMusic = levelMusicID;
         battleMusic = battleMusicID;
         clips = new Dictionary<String,ManagedClip>();
-        clips.Add(levelMusic,ManagedAudio.GetClip(levelMusic));
-        clips.Add(battleMusic,ManagedAudio.GetClip(battleMusic));
+        clips.Add(levelMusic,ManagedAudio.GetMusic(levelMusic));
+        clips.Add(battleMusic,ManagedAudio.GetMusic(battleMusic));
         tracks = new Dictionary<String, AudioSource>();
         tracks.Add(levelMusic,(AudioSource) clips[levelMusic].PlayLooping());
         tracks.Add(battleMusic,(AudioSource) clips[battleMusic].PlayLooping());

@@ -20,7 +20,7 @@ public class InterfaceVisibleOnInfoBoolean : InterfaceElement {
 	}
 	
 	public override void DoGUI () {
-		InterfaceScreen.DumpText (element, iface.AdjustStyle(textType == AutoElement.TextType.Normal ? InterfaceStyles.Style.Text : InterfaceStyles.Style.Title, anchor), dropShadow, iface);
+		InterfaceScreen.DumpText (element, iface.AdjustStyle(textType == AutoElement.TextType.Text ? InterfaceStyles.Style.Text : InterfaceStyles.Style.Title, anchor), dropShadow, iface);
 	}
 
 }

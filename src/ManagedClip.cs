@@ -24,7 +24,7 @@ public class ManagedClip: EnableCallbacks, ManagedAudioSet {
 				// The extra !_listener test catches a listener whose object was destroyed, since
 				// Unity's overloaded bool reports it as false; the lookup can still return null
 				// when no AudioListener exists, which CreateSource handles.
-				_listener = FindObjectOfType(typeof(AudioListener)) as AudioListener;
+				_listener = Object.FindObjectOfType(typeof(AudioListener)) as AudioListener;
 			}
 			return _listener;
 		}
@@ -236,7 +236,7 @@ public class ManagedClip: EnableCallbacks, ManagedAudioSet {
 		speaker.clip = clip;
 		speaker.playOnAwake = false;
 		if (persistent) {
-			DontDestroyOnLoad(where);
+			Object.DontDestroyOnLoad(where);
 		}
 		sources.Add(speaker);
 		continuous.Add(persistent);
@@ -259,7 +259,7 @@ public class ManagedClip: EnableCallbacks, ManagedAudioSet {
 		// The temporary object made by the Vector3 overload is destroyed as well, after CleanUp
 		// has removed the source from the lists.
 		CleanUp(src);
-		Destroy(src.gameObject);
+		Object.Destroy(src.gameObject);
 	}
 	
 	// Interface
@@ -357,7 +357,7 @@ public class ManagedClip: EnableCallbacks, ManagedAudioSet {
 				sources.RemoveAt(ind);
 				continuous.RemoveAt(ind);
 			}
-			Destroy(aus);
+			Object.Destroy(aus);
 		}
 	}
 	

@@ -409,6 +409,10 @@ public class Master2D : MonoBehaviour {
 		GUI.matrix = Matrix4x4.identity;
 	}
 
+	public static void TextWithDropShadow(string identifier, string text, GUIStyle style, Color dropColor) {
+		TextWithDropShadow(identifier, text, style, dropColor, new Vector2(1f,1f));
+	}
+
 	/// <summary>
 	/// Static method to shortly display a label with dropshadow with predefined dropshadow settings (Black, 1,1 transform). Requires identifier of an existing and applicable Element2D object.
 	/// </summary>
@@ -572,7 +576,7 @@ public class Master2D : MonoBehaviour {
 	/// Static method to shortly display a disabled or enabled button with dropshadow style. Requires identifier of an existing and applicable Element2D object.
 	/// No need to specify drop shadow settings, it assumes default and calculates the rect to draw the button with. No need to call ApplyGUIMatrix.
 	/// </summary>
-	public static bool DropShadowButton(string identifier, string label, GUIStyle style, bool disabled) {
+	public static bool DropShadowButton(string identifier, string label, GUIStyle style, bool disabled = false) {
 		return DropShadowButton(identifier, Rectangle(identifier), label, style, Color.black, new Vector2(1f,1f), disabled);
 	}
 

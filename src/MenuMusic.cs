@@ -9,7 +9,7 @@ public class MenuMusic : MonoBehaviour
 	
 	void Awake()
 	{
-		track = ManagedAudio.GetClip (menumusic);
+		track = ManagedAudio.GetMusic (menumusic);
 	}
 	
 	public Coroutine FadeInMusic(float volume, float crossfadeDuration)

@@ -14,7 +14,7 @@ public class Music : MonoBehaviour
 			musicClip.CleanUp (myAudio);
 		}
 
-		musicClip = ManagedAudio.GetClip (clipName);
+		musicClip = ManagedAudio.GetMusic (clipName);
 		myAudio = musicClip.PlayLooping ();
 	}
 	
@@ -36,7 +36,7 @@ public class Music : MonoBehaviour
 			musicClip.CleanUp (myAudio);
 		}
 
-		musicClip = ManagedAudio.GetClip (newClipId);
+		musicClip = ManagedAudio.GetMusic (newClipId);
 		myAudio = musicClip.PlayLooping ();
 	}
 }

@@ -473,7 +473,7 @@ public class NavigationMesh : MonoBehaviour {
                 bool foundOne = false;
                 if (n.currentPolygon != null) {
                     var neighbours = n.currentPolygon.neighbours;
-                    foreach (var p in neighbours) {
+                    foreach (NavigationPolygon p in neighbours) {
                         if (p.Contains(start)) {
                             foundOne = true;
                             n.currentPolygon = p;

@@ -132,7 +132,7 @@ public class RoadNavigation : MonoBehaviour {
 	}
 	
 	void ConnectRoundabout(NavigationPoint a, NavigationPoint b, RoadNode n, Transform root){	
-		
+		AddHalfLaneConnection(a, b, 1.0f);
 	}
 
 	NavigationPoint GetMergePoint(string name, Transform root, Vector3 pos, RoadNode rn, NavigationPoint connect, List<NavigationPoint> internals){

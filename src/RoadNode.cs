@@ -2,10 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public interface GraphNode<NodeType>{
-	List<NodeType> connections {get;}
-}
-
 public class RoadNode : MonoBehaviour, GraphNode<RoadNode> {
 
 	/*

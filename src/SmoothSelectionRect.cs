@@ -90,7 +90,7 @@ public class SmoothSelectionRect
 		return r1.xMin != r2.xMin || r1.yMin != r2.yMin;
 	}
 
-	public void Show(bool instant)
+	public void Show(bool instant = true)
 	{
 		if (!visible)
 		{
@@ -109,7 +109,7 @@ public class SmoothSelectionRect
 		}
 	}
 
-	public void Hide(bool instant)
+	public void Hide(bool instant = true)
 	{
 		if (visible)
 		{

@@ -2,5 +2,5 @@ using UnityEngine;
 
 public enum StyleType : int
 {
-	image, button, toggle, textField, textArea, box, label, identifier
+	image, button, toggle, textField, textArea, box, label, identifier, standard
 }

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class Utils
+public static class Utils
 {
     public static Vector3 VectorXYZ(float xyz)
     {
@@ -92,7 +92,7 @@ public class Utils
         return c;
     }
 
-    public static object PickRandom(Array a)
+    public static object PickRandom(this Array a)
     {
         if (a == null || a.Length == 0)
         {
@@ -135,7 +135,7 @@ public class Utils
         return al[index];
     }
 
-    public static T PickRandom<T>(List<T> al)
+    public static T PickRandom<T>(this List<T> al)
     {
         if (al == null || al.Count == 0)
         {
@@ -267,13 +267,13 @@ public class Utils
         return rv;
     }
 
-    public static void SafeDestroy(GameObject go)
+    public static void SafeDestroy(this GameObject go)
     {
         go.BroadcastMessage("OnDestroy", null, SendMessageOptions.DontRequireReceiver);
         UnityEngine.Object.Destroy(go);
     }
 
-    public static bool HasClip(Animation a, string c)
+    public static bool HasClip(this Animation a, string c)
     {
         foreach (AnimationState s in a)
         {
@@ -582,7 +582,7 @@ public class Utils
 
     private static GUISkin _empty = null;
 
-    public static Enum CycleEnum(Enum val,int inc)
+    public static Enum CycleEnum(this Enum val,int inc)
     {
         Array arr = Enum.GetValues(val.GetType());
         int index = Array.IndexOf(arr, val);
@@ -849,7 +849,7 @@ public class Utils
         return null;
     }
 
-    public static T GetComponentInParents<T>(Transform t) where T : Component
+    public static T GetComponentInParents<T>(this Transform t) where T : Component
     {
         if (t == null)
         {
@@ -905,7 +905,7 @@ public class Utils
         up = Vector3.Cross(forward, right);
     }
 
-    public static bool IsNormalizable(Vector3 v)
+    public static bool IsNormalizable(this Vector3 v)
     {
         bool zero = v.x == 0 && v.y == 0 && v.z == 0;
         bool nan = float.IsNaN(v.x) || float.IsNaN(v.y) || float.IsNaN(v.z);
