@@ -1,0 +1,80 @@
+// The host's part for the tests: a fresh player with a temporary PlayerPrefs file and the page address
+// pointing into web/, and small helpers to press keys and click for a frame.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class Host
+{
+    public static readonly string Web = FindWeb();
+
+    static string FindWeb()
+    {
+        for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+            if (Directory.Exists(Path.Combine(d.FullName, "web", "local"))) return Path.Combine(d.FullName, "web");
+        throw new DirectoryNotFoundException("web/");
+    }
+
+    /// <summary>A fresh player: no objects, no scenes, empty prefs, the page in web/ with the given query.</summary>
+    public static void Reset(string query = "")
+    {
+        Engine.Reset();
+        Engine.printLog = false;
+        PlayerPrefs.file = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+        Application.absoluteURL = new Uri(Path.Combine(Web, "index.html")).AbsoluteUri + query;
+        Application.dataPath = Web;
+        ClearStatic(typeof(Languages), "translators");
+        ClearStatic(typeof(Languages), "fonts");
+        SetStatic(typeof(Languages), "_defaultFont", null);
+        SetStatic(typeof(Languages), "runCount", 0);
+    }
+
+    public static void ClearStatic(Type t, string field)
+    {
+        object v = t.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(t);
+        v.GetType().GetMethod("Clear").Invoke(v, null);
+    }
+    public static void SetStatic(Type t, string field, object value)
+    {
+        t.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
+    }
+    public static object Get(object o, string field)
+    {
+        for (Type t = o.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            if (f != null) return f.GetValue(o);
+        }
+        throw new MissingFieldException(o.GetType().Name, field);
+    }
+
+    /// <summary>Holds a key for one frame, then lets it go for the next.</summary>
+    public static void Press(KeyCode key)
+    {
+        Input.SetKey(key, true); Engine.Step();
+        Input.SetKey(key, false); Engine.Step();
+    }
+    public static void PressButton(string button)
+    {
+        Input.SetButton(button, true); Engine.Step();
+        Input.SetButton(button, false); Engine.Step();
+    }
+    /// <summary>Clicks at a point in GUI coordinates (origin top left).</summary>
+    public static void Click(Vector2 gui)
+    {
+        Input.SetMousePosition(new Vector3(gui.x, Screen.height - gui.y, 0));
+        Input.SetMouseButton(0, true); Engine.Step();
+        Input.SetMouseButton(0, false); Engine.Step();
+    }
+    public static GUIDrawn Drawn(string text)
+    {
+        return GUI.drawn.FirstOrDefault(d => d.text == text);
+    }
+    public static bool Logged(string part) { return Engine.log.Any(l => l.Contains(part)); }
+    public static void NoExceptions() { Assert.DoesNotContain(Engine.log, l => l.StartsWith("Exception")); }
+}
