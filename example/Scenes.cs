@@ -66,6 +66,7 @@ public static class Scenes
         InterfaceButton back = Element<InterfaceButton>(loading.transform, "LOADING_BACK", new Rect(50, 600, 200, 60), "");
         back.labelID = "Previous";
         back.previousScreen = true;
+        back.key = KeyCode.Escape;
         back.transition = Interface.Transition.Fade;
 
         // The start screen: the level buttons with their captions, then the options.
@@ -84,6 +85,8 @@ public static class Scenes
             b.lockBadge = new Texture2D(16, 16) { name = "lock" };
             b.checkBadge = new Texture2D(16, 16) { name = "check" };
             AutoElement caption = captions.CreateAndAdd(b.GetComponent<Element2D>(), AutoElement.Type.Text);
+            caption.highlightContent = new GUIContent();
+            caption.disabledContent = new GUIContent();
             b.AutoElement = caption;
             grid.rows[i] = new ElementRow { elements = new InterfaceElement[] { b } };
         }

@@ -32,6 +32,14 @@ static class Host
         ClearStatic(typeof(Languages), "fonts");
         SetStatic(typeof(Languages), "_defaultFont", null);
         SetStatic(typeof(Languages), "runCount", 0);
+        GameSettings.state = null;
+        GameSettings.difficulty = GameSettings.Difficulty.Normal;
+        GameSettings.audioMode = AudioMode.on;
+        GameSettings.effect3D = false;
+        GameSettings.auto_unlock = (string[])GameSettings.levels.Clone();
+        StartLevelLoader.loadLevel = string.Empty;
+        StartLevelLoader.setVictory = false;
+        Time.timeScale = 1;
     }
 
     public static void ClearStatic(Type t, string field)
@@ -76,5 +84,17 @@ static class Host
         return GUI.drawn.FirstOrDefault(d => d.text == text);
     }
     public static bool Logged(string part) { return Engine.log.Any(l => l.Contains(part)); }
+    /// <summary>Boots the start's opening (boot scene, then the main menu) and lets the menu settle.</summary>
+    public static GLInterface OpenMainMenu(string query = "")
+    {
+        Reset(query);
+        Scenes.Register();
+        Engine.LoadScene(0);
+        Assert.True(Engine.RunUntil(() => Application.loadedLevel == 1, 100));
+        Engine.Run(5);
+        return (GLInterface)UnityEngine.Object.FindObjectOfType(typeof(GLInterface));
+    }
+    public static Vector2 Center(string element2D) { return Master2D.Rectangle(element2D).center; }
+
     public static void NoExceptions() { Assert.DoesNotContain(Engine.log, l => l.StartsWith("Exception")); }
 }

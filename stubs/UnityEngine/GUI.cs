@@ -95,8 +95,9 @@ namespace UnityEngine
                     foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
                         if (b.enabled && b.awoken && Engine.Method(b.GetType(), "OnGUI") != null) guis.Add(b);
             List<Event> events = new List<Event>(Input.frameEvents);
-            events.Add(new Event(EventType.Layout));
-            events.Add(new Event(EventType.Repaint));
+            Vector2 mouse = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
+            events.Add(new Event(EventType.Layout) { mousePosition = mouse });
+            events.Add(new Event(EventType.Repaint) { mousePosition = mouse });
             drawing.Clear();
             foreach (Event e in events)
             {

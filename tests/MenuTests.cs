@@ -1,0 +1,39 @@
+// Jobs 2 to 6: menu screens, options, character select, mission select and loading, campaign progress.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests
+{
+    static AudioSource Playing(string clip)
+    {
+        return ((AudioSource[])Object.FindObjectsOfType(typeof(AudioSource))).FirstOrDefault(s => s.clip.name == clip && s.isPlaying);
+    }
+
+    [Fact]
+    public void MenuScreensSwitchByKeysAndClicksWithAFadeAndASound()
+    {
+        GLInterface iface = Host.OpenMainMenu();
+        Assert.Equal("Main Menu", iface.Screen.name);
+        InterfaceKeyGrid grid = iface.Screen.GetComponent<InterfaceKeyGrid>();
+
+        Host.Press(KeyCode.DownArrow);
+        Host.Press(KeyCode.DownArrow);
+        Assert.Equal("LEVEL_1", grid.CurrentElement.name);
+        Assert.NotNull(Playing("movefocus"));
+        Host.PressButton("Jump");
+        Assert.Equal("Loading Screen", iface.Screen.name);
+        Assert.Equal("Planet_1", iface.Screen.Detail.scene);
+
+        Host.Press(KeyCode.Escape);
+        Assert.True(Engine.RunUntil(() => iface.Screen.name == "Main Menu", 30));
+
+        Engine.Run(30);
+        Host.Click(Host.Center("LEVEL_0"));
+        Assert.Equal("Loading Screen", iface.Screen.name);
+        Assert.Equal("Space_1", iface.Screen.Detail.scene);
+        Assert.Contains(GUI.drawn, d => d.image == Fader.black && d.color.a > 0);
+        Assert.NotNull(Playing("click"));
+        Host.NoExceptions();
+    }
+}
