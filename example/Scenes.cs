@@ -36,7 +36,12 @@ public static class Scenes
         return new InterfaceCallback { obj = obj, methodList = new[] { method } };
     }
 
-    static GUIStyle Style(string name) { return new GUIStyle { name = name }; }
+    static GUIStyle Style(string name)
+    {
+        GUIStyle style = new GUIStyle { name = name };
+        style.normal.background = new Texture2D(64, 32) { name = name };
+        return style;
+    }
 
     /// <summary>The main menu: a button for each level, the option toggles, and the loading screen.</summary>
     public static void MainMenu()

@@ -36,4 +36,39 @@ public class MenuTests
         Assert.NotNull(Playing("click"));
         Host.NoExceptions();
     }
+
+    [Fact]
+    public void OptionTogglesCycleShowAndSaveTheSettings()
+    {
+        Host.OpenMainMenu();
+        AudioSource music = Playing("menumusic");
+        Assert.NotNull(music);
+        Assert.NotNull(Host.Drawn("Sound\nOn"));
+
+        Host.Click(Host.Center("OPTION_AUDIO"));
+        Engine.Step();
+        Assert.NotNull(Host.Drawn("Sound\nOff"));
+        Assert.Equal("off", PlayerPrefs.GetString("audio"));
+        Assert.Equal(0, music.volume);
+        Assert.Equal(0, Channels.GetChannel("sfx").masterVolume);
+
+        Host.Click(Host.Center("OPTION_AUDIO"));
+        Engine.Step();
+        Assert.NotNull(Host.Drawn("Sound\nEffects only"));
+        Assert.Equal(0, music.volume);
+        Assert.Equal(1, Channels.GetChannel("sfx").masterVolume);
+        Assert.Equal(1, Playing("click").volume);
+
+        Host.Click(Host.Center("OPTION_DIFFICULTY"));
+        Engine.Step();
+        Assert.Equal(GameSettings.Difficulty.Hard, GameSettings.difficulty);
+        Assert.NotNull(Host.Drawn("Difficulty\nHard"));
+
+        Host.Click(Host.Center("OPTION_3D"));
+        Engine.Step();
+        Assert.True(GameSettings.effect3D);
+        Assert.Equal("True", PlayerPrefs.GetString("stereo"));
+        Assert.NotNull(Host.Drawn("3D\nOn"));
+        Host.NoExceptions();
+    }
 }

@@ -38,7 +38,11 @@ namespace UnityEngine
         /// <summary>Forgets every object, scene, setting of time and input, and the log: a fresh player.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToArray()) go.m_destroyed = true;
+            foreach (GameObject go in objects.ToArray())
+            {
+                go.m_destroyed = true;
+                foreach (Component c in go.components) c.m_destroyed = true;
+            }
             objects.Clear(); deferred.Clear(); destroyQueue.Clear(); scenes.Clear(); invokes.Clear();
             Coroutines.all.Clear();
             log.Clear();
