@@ -19,6 +19,11 @@ public static class Scenes
 
     static T Element<T>(Transform parent, string identifier, Rect rect, string text) where T : Component
     {
+        return Element2D(parent, identifier, rect, text).gameObject.AddComponent<T>();
+    }
+
+    static Element2D Element2D(Transform parent, string identifier, Rect rect, string text)
+    {
         GameObject go = new GameObject(identifier);
         go.tag = "Element2D";
         go.transform.parent = parent;
@@ -28,7 +33,7 @@ public static class Scenes
         e.content.text = text;
         e.screenWidth = 1024;
         e.screenHeight = 768;
-        return go.AddComponent<T>();
+        return e;
     }
 
     static InterfaceCallback Callback(MonoBehaviour obj, string method)
@@ -89,6 +94,7 @@ public static class Scenes
             b.loadingScreen = loadScreen;
             b.lockBadge = new Texture2D(16, 16) { name = "lock" };
             b.checkBadge = new Texture2D(16, 16) { name = "check" };
+            b.badgeElement = Element2D(menu.transform, "LEVEL_" + i + "_BADGE", new Rect(410, 75 + i * 70, 30, 30), "");
             AutoElement caption = captions.CreateAndAdd(b.GetComponent<Element2D>(), AutoElement.Type.Text);
             caption.highlightContent = new GUIContent();
             caption.disabledContent = new GUIContent();

@@ -21,6 +21,7 @@ public class InterfaceButton : InterfaceElement {
 
 	protected bool pushedKeyboard;
 	protected bool pushedMouse;
+	protected int pushedMouseFrame;
 	protected bool pretendPressed;
 
 	protected bool ignoreInput;
@@ -83,8 +84,13 @@ public class InterfaceButton : InterfaceElement {
 	public override void DoGUI () {
 		GUIStyle style = ButtonStyle();
 		DrawFocusHighlight(InterfaceTextures.Texture.ButtonFocusHighlight, InterfaceStyles.Style.Button);
-		pushedMouse = Master2D.DropShadowButton(element.identifier, iface.translator.Translate(this.labelID), style, !buttonEnabled);
-		if (pushedMouse && !pretendPressed && !doNothing && !ignoreInput) {
+		// A click stays pushed until the next frame's GUI, so coroutines polling Pushed see it.
+		bool clicked = Master2D.DropShadowButton(element.identifier, iface.translator.Translate(this.labelID), style, !buttonEnabled);
+		if (clicked || Time.frameCount != pushedMouseFrame) {
+			pushedMouse = clicked;
+			pushedMouseFrame = Time.frameCount;
+		}
+		if (clicked && !pretendPressed && !doNothing && !ignoreInput) {
 			iface.sounds.Play(clickSound);
 			StartCoroutine(DoAction(true));
 		}

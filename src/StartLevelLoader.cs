@@ -10,7 +10,7 @@ public class StartLevelLoader : MonoBehaviour {
 	
 	private void Start()
 	{		
-		if (loadLevel != string.Empty) {
+		if (!string.IsNullOrEmpty(loadLevel)) {
 			InterfaceSceneDetail sceneDetail = null;
 			InterfaceScreenLoadScene screen = null;
 			

@@ -85,9 +85,10 @@ static class Host
     }
     public static bool Logged(string part) { return Engine.log.Any(l => l.Contains(part)); }
     /// <summary>Boots the start's opening (boot scene, then the main menu) and lets the menu settle.</summary>
-    public static GLInterface OpenMainMenu(string query = "")
+    public static GLInterface OpenMainMenu(string query = "", params string[] unlocked)
     {
         Reset(query);
+        if (unlocked.Length > 0) GameSettings.auto_unlock = unlocked;
         Scenes.Register();
         Engine.LoadScene(0);
         Assert.True(Engine.RunUntil(() => Application.loadedLevel == 1, 100));

@@ -71,4 +71,44 @@ public class MenuTests
         Assert.NotNull(Host.Drawn("3D\nOn"));
         Host.NoExceptions();
     }
+
+    [Fact]
+    public void LockedLevelsAreDisabledAndContinueLoadsTheChosenLevel()
+    {
+        GLInterface iface = Host.OpenMainMenu("", "Space_1");
+        Engine.AddScene("Space_1", () => new GameObject("Space level"));
+        Engine.Run(2);
+        Assert.Equal(LevelStatus.locked, GameSettings.GetLevelStatus("Planet_1"));
+        Assert.Contains(GUI.drawn, d => d.image != null && d.image.name == "lock");
+        Host.Click(Host.Center("LEVEL_1"));
+        Assert.Equal("Main Menu", iface.Screen.name);
+
+        Host.Click(Host.Center("LEVEL_0"));
+        Assert.Equal("Loading Screen", iface.Screen.name);
+        Engine.Run(5);
+        Host.Click(Host.Center("LOADING_CONTINUE"));
+        Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Space_1", 100));
+        Assert.NotNull(GameObject.Find("Space level"));
+        Host.NoExceptions();
+    }
+
+    [Fact]
+    public void AfterAVictoryTheNextLevelsLoadingScreenOpens()
+    {
+        GLInterface iface = Host.OpenMainMenu();
+        StartLevelLoader.loadLevel = GameSettings.GetNextLevel("Space_1");
+        Application.LoadLevel("interface_main");
+        Engine.Run(3);
+        iface = (GLInterface)Object.FindObjectOfType(typeof(GLInterface));
+        Assert.Equal("Loading Screen", iface.Screen.name);
+        Assert.Equal("Planet_1", iface.Screen.Detail.scene);
+
+        // After the last level there is no next one: the main menu opens as usual.
+        StartLevelLoader.loadLevel = GameSettings.GetNextLevel(GameSettings.levels[GameSettings.levels.Length - 1]);
+        Application.LoadLevel("interface_main");
+        Engine.Run(3);
+        iface = (GLInterface)Object.FindObjectOfType(typeof(GLInterface));
+        Assert.Equal("Main Menu", iface.Screen.name);
+        Host.NoExceptions();
+    }
 }
