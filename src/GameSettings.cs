@@ -237,7 +237,7 @@ public class GameSettings : MonoBehaviour
 
             // constructs
             string constr = string.Empty;
-            if (PlayerPrefs.HasKey(d.ToString()))
+            if (PlayerPrefs.HasKey(d.ToString() + "_c"))
             {
 
                 constr = PlayerPrefs.GetString(d.ToString() + "_c");
@@ -266,11 +266,9 @@ public class GameSettings : MonoBehaviour
             // levels
             foreach (string level in levels)
             {
-                if (!PlayerPrefs.HasKey(d.ToString() + level))
-                {
-                    ss.stati.Add(level, (System.Array.IndexOf<string>(levels, level) == 0) ? LevelStatus.available : LevelStatus.locked);
-                }
-                else
+                // a missing entry, or one whose hash does not match, keeps the default status
+                LevelStatus status = (System.Array.IndexOf<string>(levels, level) == 0) ? LevelStatus.available : LevelStatus.locked;
+                if (PlayerPrefs.HasKey(d.ToString() + level))
                 {
                     string stat = PlayerPrefs.GetString(d.ToString() + level);
                     string v1, v2;
@@ -278,9 +276,10 @@ public class GameSettings : MonoBehaviour
 
                     if (v2 == Support.GetHash(level + total + d.ToString() + v1))
                     {
-                        ss.stati.Add(level, (LevelStatus)int.Parse(v1));
+                        status = (LevelStatus)int.Parse(v1);
                     }
                 }
+                ss.stati.Add(level, status);
             }
 
         }
