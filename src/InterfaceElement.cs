@@ -17,6 +17,8 @@ public class InterfaceElement : MonoBehaviour {
 
 	protected float focusAlpha;
 
+	protected int focusFade;
+
 	protected bool visible = true;
 
 	public virtual bool Enabled {
@@ -67,9 +69,13 @@ public class InterfaceElement : MonoBehaviour {
 	}
 
 	IEnumerator LerpFocusAlpha (float target, float time) {
+		int fade = focusFade;
 		TimerReal t = new TimerReal(time);
 		float start = focusAlpha;
 		while (t) {
+			if (fade != focusFade) {
+				yield break;
+			}
 			focusAlpha = Mathf.Lerp (start, target, t.progress);
 			if (autoElement != null) {
 				autoElement.focusHighlightAlpha = focusAlpha;
@@ -85,7 +91,8 @@ public class InterfaceElement : MonoBehaviour {
 	public virtual void SetFocus (bool state, bool immediate) {
 		if (state != focused) {
 			focused = state;
-			StopAllCoroutines();
+			// Only the running focus fade stops; an action waiting in a coroutine goes on.
+			focusFade++;
 			if (immediate) {
 				focusAlpha = focused ? 1 : 0;
 			} else {

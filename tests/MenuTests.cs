@@ -111,4 +111,22 @@ public class MenuTests
         Assert.Equal("Main Menu", iface.Screen.name);
         Host.NoExceptions();
     }
+
+    [Fact]
+    public void AFocusChangeWhileAButtonActsDoesNotStopTheButton()
+    {
+        GLInterface iface = Host.OpenMainMenu();
+        InterfaceScreen menu = iface.Screen;
+        iface.SetScreen(GameObject.Find("Loading Screen").GetComponent<InterfaceScreen>(), Interface.Transition.Instant);
+        InterfaceButton back = GameObject.Find("LOADING_BACK").GetComponent<InterfaceButton>();
+        Engine.Step();
+
+        // Escape starts the back button's action; the key grid moves the focus onto it while it waits.
+        Input.SetKey(KeyCode.Escape, true);
+        Engine.Step();
+        Input.SetKey(KeyCode.Escape, false);
+        back.SetFocus(true, false);
+        Assert.True(Engine.RunUntil(() => iface.Screen == menu, 20));
+        Assert.False((bool)Host.Get(back, "ignoreInput"));
+    }
 }
