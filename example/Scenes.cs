@@ -22,7 +22,7 @@ public static class Scenes
         return Element2D(parent, identifier, rect, text).gameObject.AddComponent<T>();
     }
 
-    static Element2D Element2D(Transform parent, string identifier, Rect rect, string text)
+    public static Element2D Element2D(Transform parent, string identifier, Rect rect, string text)
     {
         GameObject go = new GameObject(identifier);
         go.tag = "Element2D";

@@ -146,6 +146,8 @@ public class PauseScreen : MonoBehaviour {
 				}
 				else {
 					keyboardHighlight = Utils.CyclicAdd(keyboardHighlight, change, 5);
+					// slot 2 holds no button
+					if (keyboardHighlight == 2) keyboardHighlight = Utils.CyclicAdd(keyboardHighlight, change, 5);
 				}
 			}
 			if (Mathf.Abs(Event.current.mousePosition.x - mousePos.x) > 0.5f) {

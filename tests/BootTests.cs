@@ -18,7 +18,7 @@ public class BootTests
     [Fact]
     public void BootLoadsTheTranslationsThenTheNextScene()
     {
-        Host.Reset();
+        Host.Reset("", false);
         AddBootScene("localization", "pausemenu");
         Engine.AddScene("interface_main", () => new GameObject("Menu"));
         Engine.LoadScene(0);
@@ -36,7 +36,7 @@ public class BootTests
     [Fact]
     public void AFileThatIsNotJsonLeavesTheMirrorTranslator()
     {
-        Host.Reset();
+        Host.Reset("", false);
         string dir = Path.Combine(Path.GetTempPath(), "page-" + System.Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Path.Combine(dir, "local"));
         File.WriteAllText(Path.Combine(dir, "local", "localization.json.txt"), "{\"language\": oops");

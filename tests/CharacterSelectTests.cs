@@ -50,7 +50,7 @@ public class CharacterSelectTests
     [Fact]
     public void TheLogoThenTheHeroesAndTheChosenOneIsSpawnedInALevel()
     {
-        Host.Reset();
+        Host.Reset("", false);
         Host.SetStatic(typeof(CharacterSelectionScreen), "firstTime", true);
         CharacterSelectionScreen.current = CharacterSelectionScreen.Character.kilowog;
         BootTests.AddBootScene("localization");

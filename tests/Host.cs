@@ -21,7 +21,7 @@ static class Host
     }
 
     /// <summary>A fresh player: no objects, no scenes, empty prefs, the page in web/ with the given query.</summary>
-    public static void Reset(string query = "")
+    public static void Reset(string query = "", bool booted = true)
     {
         Engine.Reset();
         Engine.printLog = false;
@@ -37,9 +37,18 @@ static class Host
         GameSettings.audioMode = AudioMode.on;
         GameSettings.effect3D = false;
         GameSettings.auto_unlock = (string[])GameSettings.levels.Clone();
+        // The boot scene has run before any level: the default font is known.
+        if (booted) Engine.Compose(() => new GameObject("Languages").AddComponent<Languages>().defaultFont = new Font { name = "GameFont" });
         StartLevelLoader.loadLevel = string.Empty;
         StartLevelLoader.setVictory = false;
         Time.timeScale = 1;
+        Channels.SetVolumeForChannel("sfx", 1);
+        Channels.SetVolumeForChannel("music", 1);
+        // The page answers the game's cookie request, as the page around the web player does.
+        Engine.page = (function, args) =>
+        {
+            if (function == "GetCookies") GameObject.Find((string)args[0]).SendMessage((string)args[1], Engine.cookies);
+        };
     }
 
     public static void ClearStatic(Type t, string field)
@@ -87,7 +96,7 @@ static class Host
     /// <summary>Boots the start's opening (boot scene, then the main menu) and lets the menu settle.</summary>
     public static GLInterface OpenMainMenu(string query = "", params string[] unlocked)
     {
-        Reset(query);
+        Reset(query, false);
         if (unlocked.Length > 0) GameSettings.auto_unlock = unlocked;
         Scenes.Register();
         Engine.LoadScene(0);
@@ -95,7 +104,17 @@ static class Host
         Engine.Run(5);
         return (GLInterface)UnityEngine.Object.FindObjectOfType(typeof(GLInterface));
     }
+    public static Master2D Master() { return new GameObject("Master2D") { tag = "Master2D" }.AddComponent<Master2D>(); }
+    /// <summary>Element2Ds laid out in a column, as a scene's GUI layout would hold them.</summary>
+    public static void Elements(params string[] ids)
+    {
+        for (int i = 0; i < ids.Length; i++) Scenes.Element2D(null, ids[i], new Rect(100, 20 + i * 45, 300, 40), "");
+    }
     public static Vector2 Center(string element2D) { return Master2D.Rectangle(element2D).center; }
 
-    public static void NoExceptions() { Assert.DoesNotContain(Engine.log, l => l.StartsWith("Exception")); }
+    public static void NoExceptions()
+    {
+        string e = Engine.log.Find(l => l.StartsWith("Exception"));
+        Assert.True(e == null, e);
+    }
 }
