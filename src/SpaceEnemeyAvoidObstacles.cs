@@ -25,7 +25,7 @@ public class SpaceEnemeyAvoidObstacles : MonoBehaviour
         var force = Vector3.zero;
         foreach(var r in segment.contains)
         {
-            if(!r.activated)
+            if(!r.activated || r.transform.IsChildOf(transform))
             {
                 continue;
             }

@@ -153,9 +153,9 @@ public class SpaceEnemy : MonoBehaviour
 
     public Vector3 GetCurrentActualOffset()
     {
-        return -new Vector3(Vector3.Project(currentActual, radius.player.transform.right).magnitude,
-            Vector3.Project(currentActual, radius.player.transform.up).magnitude,
-            Vector3.Project(currentActual, radius.player.transform.forward).magnitude);
+        return new Vector3(Vector3.Dot(currentActual, radius.player.transform.right),
+            Vector3.Dot(currentActual, radius.player.transform.up),
+            Vector3.Dot(currentActual, radius.player.transform.forward));
     }
 
     IEnumerator Move()
@@ -254,7 +254,7 @@ public class SpaceEnemy : MonoBehaviour
         var timer = new Timer(dur);
         while(timer)
         {
-            attackDistance = Mathf.Lerp(start, attackDistance, timer.progress);
+            attackDistance = Mathf.Lerp(start, 0f, timer.progress);
             yield return null;
         }
     }

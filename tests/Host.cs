@@ -60,6 +60,15 @@ static class Host
     {
         t.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
     }
+    public static void Set(object o, string field, object value)
+    {
+        for (Type t = o.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            if (f != null) { f.SetValue(o, value); return; }
+        }
+        throw new MissingFieldException(o.GetType().Name, field);
+    }
     public static object Get(object o, string field)
     {
         for (Type t = o.GetType(); t != null; t = t.BaseType)

@@ -65,12 +65,13 @@ static class Levels
         offset.transform.parent = rig.transform;
         GameObject hero = new GameObject("Hero") { tag = "Player" };
         hero.transform.parent = offset.transform;
-        Animated(hero, "straight", "left", "right", "up", "down", "hit", "gameover");
+        Animated(hero, "straight", "left", "right", "up", "down", "hit", "gameover", "shoot");
         hero.AddComponent<CharacterStats>();
         hero.AddComponent<CharacterCollision>();
         hero.AddComponent<CharacterControl>();
         hero.AddComponent<Rigidbody>().isKinematic = true;
         hero.AddComponent<SphereCollider>().radius = 1;
+        hero.AddComponent<CharacterVictory>().victoryPrefab = Prefab("Warp", go => go.AddComponent<MeshRenderer>());
         return hero;
     }
 }

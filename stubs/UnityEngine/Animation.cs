@@ -52,15 +52,22 @@ namespace UnityEngine
         internal bool stopWhenFaded;
         public float length { get { return clip.length; } }
         public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
+        internal object Clone() { return MemberwiseClone(); }
     }
 
     public sealed class Animation : Behaviour, IEnumerable
     {
-        readonly List<AnimationState> states = new List<AnimationState>();
+        List<AnimationState> states = new List<AnimationState>();
         public AnimationClip clip;
         public bool playAutomatically = true;
         public WrapMode wrapMode;
         public bool animatePhysics;
+
+        // A clone gets states of its own, at the original's settings.
+        internal override void AfterClone(Component source)
+        {
+            states = ((Animation)source).states.Select(s => (AnimationState)s.Clone()).ToList();
+        }
 
         public void AddClip(AnimationClip clip, string newName)
         {

@@ -292,9 +292,11 @@ namespace UnityEngine
                 }
             }
         }
+        // Update and the other per-frame calls reach a behaviour only once its Start has run.
         internal static void CallAll(string name)
         {
-            foreach (MonoBehaviour b in Live()) if (Method(b.GetType(), name) != null) Call(b, name);
+            foreach (MonoBehaviour b in Live())
+                if (b.started && Method(b.GetType(), name) != null && !b.m_destroyed && b.enabled && b.gameObject.active) Call(b, name);
         }
         internal static IEnumerable<T> Live<T>() where T : Component
         {
@@ -316,12 +318,16 @@ namespace UnityEngine
                     Call(b, "Start");
                 }
 
-            if (Time.timeScale > 0)
+            // As many fixed steps as game time has passed, as in Unity.
+            float frameDelta = Time.deltaTime;
+            while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 0.0001f)
             {
+                Time.FixedStep(true, frameDelta);
                 CallAll("FixedUpdate");
                 Physics.Simulate(Time.deltaTime);
                 Coroutines.Resume(Coroutines.Phase.Fixed);
             }
+            Time.FixedStep(false, frameDelta);
             CallAll("Update");
             RunInvokes();
             Coroutines.Resume(Coroutines.Phase.Update);

@@ -93,7 +93,7 @@ namespace UnityEngine
             foreach (GameObject go in Engine.objects.ToArray())
                 if (!go.m_destroyed && go.active)
                     foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
-                        if (b.enabled && b.awoken && Engine.Method(b.GetType(), "OnGUI") != null) guis.Add(b);
+                        if (b.enabled && b.started && Engine.Method(b.GetType(), "OnGUI") != null) guis.Add(b);
             List<Event> events = new List<Event>(Input.frameEvents);
             Vector2 mouse = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
             events.Add(new Event(EventType.Layout) { mousePosition = mouse });

@@ -234,6 +234,7 @@ namespace UnityEngine
     {
         GameObject m_gameObject;
         internal void Attach(GameObject go) { m_gameObject = go; go.components.Add(this); }
+        internal virtual void AfterClone(Component source) { }
 
         public GameObject gameObject { get { return m_gameObject; } }
         public Transform transform { get { return m_gameObject.transform; } }

@@ -15,7 +15,15 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale = 1;
-        internal static void Reset() { time = deltaTime = realtimeSinceStartup = 0; frameCount = 0; timeScale = 1; }
+        public static float fixedDeltaTime = 0.02f;
+        internal static float fixedTime;
+        internal static void Reset() { time = deltaTime = realtimeSinceStartup = fixedTime = 0; frameCount = 0; timeScale = 1; }
+        // Inside a fixed step, deltaTime is the fixed step, as in Unity.
+        internal static void FixedStep(bool inside, float frameDelta)
+        {
+            deltaTime = inside ? fixedDeltaTime : frameDelta;
+            if (inside) fixedTime += fixedDeltaTime;
+        }
         internal static void Advance(float dt)
         {
             frameCount++;

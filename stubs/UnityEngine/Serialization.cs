@@ -109,6 +109,7 @@ namespace UnityEngine
                 object v = Copy(f.GetValue(from), map, script, 0);
                 if (v != Skip) f.SetValue(to, v);
             }
+            to.AfterClone(from);
             Behaviour bf = from as Behaviour;
             if (bf != null && script) ((Behaviour)to).enabledRaw = bf.enabled;
         }
