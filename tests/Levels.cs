@@ -74,4 +74,102 @@ static class Levels
         hero.AddComponent<CharacterVictory>().victoryPrefab = Prefab("Warp", go => go.AddComponent<MeshRenderer>());
         return hero;
     }
+
+    /// <summary>A strip of ten-metre square navigation polygons going north from the centre.</summary>
+    public static NavigationMesh NavMesh(Vector3 center, int polygons)
+    {
+        NavigationMesh mesh = new GameObject("Navigation Mesh").AddComponent<NavigationMesh>();
+        mesh.transform.position = center;
+        mesh.AddPolygon();
+        NavigationPolygon p = mesh.selected;
+        for (int i = 1; i < polygons; i++)
+        {
+            // The first square's north edge is its fourth; a square added across an edge has that
+            // edge first, so the one opposite is its third.
+            mesh.AddPolygon(p, p.GetEdge(i == 1 ? 3 : 2));
+            p = mesh.selected;
+        }
+        return mesh;
+    }
+
+    public static BoxCollider Ground(Vector3 center, Vector3 size)
+    {
+        GameObject ground = new GameObject("Ground");
+        ground.transform.position = center;
+        BoxCollider box = ground.AddComponent<BoxCollider>();
+        box.size = size;
+        return box;
+    }
+
+    static Renderer Part(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        go.transform.localPosition = Vector3.up;
+        return go.AddComponent<MeshRenderer>();
+    }
+
+    public static LanveTixConstruct Construct(string key, float cost, int level, string animation)
+    {
+        return new LanveTixConstruct
+        {
+            constructNameKey = key, _experienceCost = cost, level = level, icon = new Texture2D(32, 32) { name = key },
+            addForce = true, cooldownSize = 1, cooldownGain = 0.4f, cooldownDuration = 2, soundName = "",
+            animationDefinitions = new[] { new AnimationDefinition { name = animation, partialVersion = animation == "plasma" ? "plasma upper" : "", projectileLaunchFraction = 0.5f } },
+            projectilePrefab = Prefab(key + " Shot", go =>
+            {
+                go.AddComponent<Rigidbody>().useGravity = false;
+                go.AddComponent<SphereCollider>().radius = 0.3f;
+                go.AddComponent<BulletControl>().render = go.AddComponent<MeshRenderer>();
+            }),
+        };
+    }
+
+    /// <summary>The planet hero as its prefab holds it.</summary>
+    public static GameObject PlanetHeroPrefab()
+    {
+        return Prefab("Hal", hero =>
+        {
+            hero.tag = "Player";
+            CharacterController cc = hero.AddComponent<CharacterController>();
+            cc.center = Vector3.up;
+            GameObject model = Part(hero, "Model").gameObject;
+            Animated(model, "Run", "Stand Still", "jump up", "jump down", "float", "Death", "hit", "slip left", "strike", "plasma", "plasma upper", "gameover");
+            hero.AddComponent<CharacterStats>();
+            LanveTixControllerJnD control = hero.AddComponent<LanveTixControllerJnD>();
+            control.enableNavMeshCollision = true;
+            control.jumpSpeed = 6;
+            LanveTixAnimation la = hero.AddComponent<LanveTixAnimation>();
+            la.graphic = model.transform;
+            la.landingDustPrefab = la.jumpDustPrefab = Prefab("Dust", go => go.AddComponent<DestroyTimer>());
+            LanveTixInventory inventory = hero.AddComponent<LanveTixInventory>();
+            inventory.shieldGraphic = Part(hero, "Shield");
+            inventory.standardShield = Part(hero, "Standard Shield");
+            inventory.powerShield = Part(hero, "Power Shield");
+            inventory.megaShield = Part(hero, "Mega Shield");
+            LanveTixPlanetShot shot = hero.AddComponent<LanveTixPlanetShot>();
+            shot.shotSource = Part(hero, "Hand").transform;
+            shot.burst = Part(shot.shotSource.gameObject, "Burst").gameObject.AddComponent<RingBurst>();
+        });
+    }
+
+    /// <summary>A planet level: camera following the hero the spawner makes, ground, navigation mesh.</summary>
+    public static GameObject Planet(out NavigationMesh mesh)
+    {
+        Camera cam = MainCamera(new Vector3(0, 3, -8));
+        Hud();
+        AvailableConstructs constructs = new GameObject("Constructs").AddComponent<AvailableConstructs>();
+        constructs.plasma.Add(Construct("ConstructPlasma", 0, 1, "plasma"));
+        constructs.bat.Add(Construct("ConstructBat", 100, 1, "strike"));
+        constructs.whip.Add(Construct("ConstructWhip", 250, 2, "strike"));
+        Transform start = new GameObject("Start").transform;
+        CharacterSpawner spawner = new GameObject("Spawner").AddComponent<CharacterSpawner>();
+        spawner.startPos = start;
+        spawner.spawns.Add(new CharacterSpawner.CharacterSpawn { character = CharacterSelectionScreen.current, prefab = PlanetHeroPrefab() });
+        CameraControl control = cam.gameObject.AddComponent<CameraControl>();
+        cam.gameObject.AddComponent<LanveTixFollowCameraJnD>();
+        Ground(new Vector3(0, -0.5f, 40), new Vector3(10, 1, 100));
+        mesh = NavMesh(Vector3.zero, 9);
+        return spawner.player.gameObject;
+    }
 }
