@@ -123,6 +123,7 @@ public class LanveTixAnimation : MonoBehaviour {
             GetComponentInChildren<Animation>().CrossFade("float");
             runAnim = "float";
             standAnim = "float";
+            breakHover = false;
             StartCoroutine("Hover");
         } else {
             runAnim = "Run";

@@ -134,7 +134,9 @@ static class Levels
             CharacterController cc = hero.AddComponent<CharacterController>();
             cc.center = Vector3.up;
             GameObject model = Part(hero, "Model").gameObject;
-            Animated(model, "Run", "Stand Still", "jump up", "jump down", "float", "Death", "hit", "slip left", "strike", "plasma", "plasma upper", "gameover");
+            model.transform.localPosition = Vector3.zero;
+            Animation anim = Animated(model, "Run", "Stand Still", "jump up", "jump down", "float", "Death", "hit", "slip left", "strike", "plasma", "plasma upper", "gameover");
+            foreach (string loop in new[] { "Run", "Stand Still", "float", "strike", "plasma", "plasma upper" }) anim[loop].wrapMode = WrapMode.Loop;
             hero.AddComponent<CharacterStats>();
             LanveTixControllerJnD control = hero.AddComponent<LanveTixControllerJnD>();
             control.enableNavMeshCollision = true;
@@ -154,14 +156,28 @@ static class Levels
     }
 
     /// <summary>A planet level: camera following the hero the spawner makes, ground, navigation mesh.</summary>
+    public static PickupItem Pickup(ItemType type, Vector3 at)
+    {
+        GameObject go = new GameObject("Pickup " + type);
+        go.transform.position = at;
+        SphereCollider c = go.AddComponent<SphereCollider>();
+        c.isTrigger = true;
+        PickupItem item = go.AddComponent<PickupItem>();
+        item.type = type;
+        item.pickupSound = "pickup";
+        item.experience = type == ItemType.experience ? CharacterStats.ExperienceType.ExperiencePickup : CharacterStats.ExperienceType.None;
+        return item;
+    }
+
     public static GameObject Planet(out NavigationMesh mesh)
     {
         Camera cam = MainCamera(new Vector3(0, 3, -8));
         Hud();
         AvailableConstructs constructs = new GameObject("Constructs").AddComponent<AvailableConstructs>();
         constructs.plasma.Add(Construct("ConstructPlasma", 0, 1, "plasma"));
-        constructs.bat.Add(Construct("ConstructBat", 100, 1, "strike"));
-        constructs.whip.Add(Construct("ConstructWhip", 250, 2, "strike"));
+        constructs.bat.Add(Construct("ConstructBat", 0, 1, "strike"));
+        constructs.whip.Add(Construct("ConstructWhip", 100, 1, "strike"));
+        constructs.smoke.Add(Construct("ConstructSmoke", 250, 2, "strike"));
         Transform start = new GameObject("Start").transform;
         CharacterSpawner spawner = new GameObject("Spawner").AddComponent<CharacterSpawner>();
         spawner.startPos = start;

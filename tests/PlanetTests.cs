@@ -69,3 +69,102 @@ public class PlanetTests
         Host.NoExceptions();
     }
 }
+
+public class PlanetConstructTests
+{
+    [Fact]
+    public void Fire1ShootsAtTheNearestEnemyUntilOverheatedAndSwapCycles()
+    {
+        Host.Reset();
+        GameSettings.Reset();
+        GameObject hero = null;
+        GameObject enemy = null;
+        Engine.Compose(() =>
+        {
+            NavigationMesh mesh;
+            hero = Levels.Planet(out mesh);
+            enemy = new GameObject("Spider") { tag = "Enemy" };
+            enemy.transform.position = new Vector3(3, 1, 8);
+            enemy.AddComponent<SphereCollider>();
+        });
+        Engine.Run(3);
+        LanveTixInventory inventory = hero.GetComponent<LanveTixInventory>();
+        Assert.Equal("ConstructPlasma", inventory.activeConstruct.constructNameKey);
+        Assert.Equal(2, inventory.constructs.Count);
+
+        Input.SetButton("Fire1", true);
+        Assert.True(Engine.RunUntil(() => GameObject.Find("ConstructPlasma Shot(Clone)") != null, 60));
+        Engine.Step();
+        Rigidbody shot = GameObject.Find("ConstructPlasma Shot(Clone)").rigidbody;
+        Vector3 toEnemy = Utils.FlattenY(enemy.transform.position - hero.transform.position).normalized;
+        Assert.True(Vector3.Angle(shot.velocity, toEnemy) < 10, shot.velocity + " " + toEnemy);
+
+        // Held fire heats the construct until it overheats; it cools down again after a while.
+        Assert.True(Engine.RunUntil(() => !inventory.canFire, 300));
+        Engine.Run(2);
+        Assert.Contains(GUI.drawn, d => d.text == "Overheated");
+        Input.SetButton("Fire1", false);
+        Assert.True(Engine.RunUntil(() => inventory.canFire, 90));
+
+        Input.SetAxis("WeaponSwap", 1);
+        Engine.Step();
+        Input.SetAxis("WeaponSwap", 0);
+        Engine.Run(2);
+        Assert.Equal("ConstructBat", inventory.activeConstruct.constructNameKey);
+        Input.SetAxis("WeaponSwap", 1);
+        Engine.Step();
+        Input.SetAxis("WeaponSwap", 0);
+        Engine.Run(2);
+        Assert.Equal("ConstructPlasma", inventory.activeConstruct.constructNameKey);
+        Host.NoExceptions();
+    }
+
+    [Fact]
+    public void PickupsGiveSpeedShieldsFlightMapOrbsAndExperience()
+    {
+        Host.Reset();
+        GameSettings.Reset();
+        GameObject hero = null;
+        Engine.Compose(() => { NavigationMesh mesh; hero = Levels.Planet(out mesh); });
+        Engine.Run(3);
+        CharacterStats stats = hero.GetComponent<CharacterStats>();
+        LanveTixInventory inventory = hero.GetComponent<LanveTixInventory>();
+        Animation anim = hero.GetComponentInChildren<Animation>();
+        Transform model = hero.transform.Find("Model");
+        System.Action<ItemType> pick = type =>
+        {
+            Engine.Compose(() => Levels.Pickup(type, hero.transform.position + Vector3.up));
+            Engine.Run(3);
+        };
+
+        pick(ItemType.speed);
+        Assert.Equal(ItemType.speed, inventory.currentItem);
+        Assert.Equal(0.3f, stats.movementSpeed, 3);
+        Assert.Equal(1.3f, anim["Run"].speed, 3);
+
+        pick(ItemType.shieldStandard);
+        Assert.Equal(0f, stats.movementSpeed);
+        Assert.True(inventory.standardShield.enabled);
+        stats.Hit(10);
+        Assert.Equal(stats.maxEnergy - 10 * 0.5f * GameSettings.GetDamageModifier(), stats.energy, 3);
+
+        pick(ItemType.flight);
+        Engine.Run(60);
+        Assert.False(inventory.standardShield.enabled);
+        Assert.True(model.localPosition.y > 0.2f, model.localPosition.ToString());
+        Engine.Run(30 * 16);
+        Assert.Equal(ItemType.none, inventory.currentItem);
+        Assert.InRange(model.localPosition.y, -0.01f, 0.01f);
+        // A second flight hovers again.
+        pick(ItemType.flight);
+        Engine.Run(60);
+        Assert.True(model.localPosition.y > 0.2f, model.localPosition.ToString());
+
+        pick(ItemType.map);
+        Assert.Equal(1, stats.orbs);
+        float xp = stats.experience;
+        pick(ItemType.experience);
+        Assert.Equal(xp + stats.collectExperience * GameSettings.GetExperienceModifier(), stats.experience, 3);
+        Host.NoExceptions();
+    }
+}

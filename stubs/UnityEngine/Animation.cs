@@ -156,16 +156,22 @@ namespace UnityEngine
                 if (s.stopWhenFaded && s.weight <= 0) { Stop(s); continue; }
                 float before = s.time;
                 s.time += dt * s.speed;
-                FireEvents(s, before, s.time);
                 WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
                 float len = s.length;
                 if (len <= 0) len = 0.0001f;
+                // As in Unity, the time of a looping or clamped state runs on past the clip's length;
+                // the clip is sampled at the wrapped time, and its events fire on every pass.
                 if (mode == WrapMode.Loop || mode == WrapMode.PingPong)
                 {
-                    if (s.time >= len) { s.time = Mathf.Repeat(s.time, len); FireEvents(s, -0.0001f, s.time); }
+                    float from = Mathf.Repeat(before, len), passed = s.time - before;
+                    for (; passed > 0; passed -= len - from, from = 0)
+                        FireEvents(s, from == 0 ? -0.0001f : from, Mathf.Min(len, from + passed));
                 }
-                else if (mode == WrapMode.ClampForever) { if (s.time > len) s.time = len; }
-                else if (s.time >= len && s.speed > 0 || s.time < 0 && s.speed < 0) Stop(s);
+                else
+                {
+                    FireEvents(s, before, s.time);
+                    if (mode != WrapMode.ClampForever && (s.time >= len && s.speed > 0 || s.time < 0 && s.speed < 0)) Stop(s);
+                }
             }
         }
 
