@@ -49,8 +49,10 @@ public class LanveTixMeleeWeapon : BulletBase {
 		if(c) {
 			CharacterStatus cs = c.transform.GetComponentInParents<CharacterStatus>();
 
-			if(!visited.Contains(cs)) {
-				visited.Add(cs);
+			// Only a CharacterStatus is remembered, so colliders without one are each hit.
+			if(cs == null || !visited.Contains(cs)) {
+				if(cs != null)
+					visited.Add(cs);
 
 				if(cs != null)
 					cs.SendMessage("HitByBullet", this, SendMessageOptions.DontRequireReceiver);

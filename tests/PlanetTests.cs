@@ -167,4 +167,34 @@ public class PlanetConstructTests
         Assert.Equal(xp + stats.collectExperience * GameSettings.GetExperienceModifier(), stats.experience, 3);
         Host.NoExceptions();
     }
+
+    [Fact]
+    public void AMeleeSwingHitsEveryEnemyItMeets()
+    {
+        Host.Reset();
+        LanveTixMeleeWeapon bat = null;
+        Mine[] mines = new Mine[2];
+        Engine.Compose(() =>
+        {
+            GameObject weapon = new GameObject("Bat");
+            weapon.AddComponent<Rigidbody>().isKinematic = true;
+            weapon.AddComponent<SphereCollider>().isTrigger = true;
+            bat = weapon.AddComponent<LanveTixMeleeWeapon>();
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject m = new GameObject("Mine " + i) { tag = "Enemy" };
+                m.transform.position = new Vector3(0, 0, 10 + i * 3);
+                m.AddComponent<SphereCollider>();
+                mines[i] = m.AddComponent<Mine>();
+            }
+        });
+        Engine.Step();
+        bat.isDeadly = true;
+        bat.transform.position = mines[0].transform.position;
+        Engine.Step();
+        bat.transform.position = mines[1].transform.position;
+        Engine.Step();
+        Assert.Equal(2, (int)Host.Get(mines[0], "hitPoints"));
+        Assert.Equal(2, (int)Host.Get(mines[1], "hitPoints"));
+    }
 }
