@@ -40,8 +40,8 @@ public class LockDoor : LockBarrier {
 	{
 
 		//Save our closed and open rotations.
-		lDoorClosedRot = leftDoor.transform.localRotation.y;
-		rDoorClosedRot = rightDoor.transform.localRotation.y;
+		lDoorClosedRot = Mathf.DeltaAngle(0, leftDoor.transform.localRotation.eulerAngles.y);
+		rDoorClosedRot = Mathf.DeltaAngle(0, rightDoor.transform.localRotation.eulerAngles.y);
 		
 		lDoorOpenRot = lDoorClosedRot + openRotation;
 		rDoorOpenRot = rDoorClosedRot - openRotation;
