@@ -147,11 +147,10 @@ public class MeshCombiner: MonoBehaviour {
 		if (ci.Count < 2)
 			return false;
 		
-		GameObject go = new GameObject("CombinedMesh - "+m.name);
-		go.transform.parent = this.transform;
-		
 		List<CombineItem> toCombine = FindBestFit(ci, avg * distanceMultiplier);
 		if (toCombine.Count > 1) {
+			GameObject go = new GameObject("CombinedMesh - "+m.name);
+			go.transform.parent = this.transform;
 			BuildMesh(go.transform, m, toCombine);
 			foreach (CombineItem cur in toCombine)
 				ci.Remove(cur);
