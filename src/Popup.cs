@@ -90,7 +90,9 @@ public class Popup : MonoBehaviour {
 		}
 		GUI.color = guiTint;
 		GUIStyle style = styles != null ? styles.Fetch(InterfaceStyles.Style.Title) : GUI.skin.label;
-		Interface.AdjustStyle(styles, ref style, TextAnchor.MiddleCenter);
+		if (styles != null) {
+			Interface.AdjustStyle(styles, ref style, TextAnchor.MiddleCenter);
+		}
 
 		Master2D.Image("POPUP_WINDOW");
 		GUI.Label(Master2D.Rectangle("POPUP_CONTENT"), content, style);

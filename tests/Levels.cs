@@ -31,6 +31,7 @@ static class Levels
             GameObject.Find(bar).GetComponent<Element2D>().content.image = new Texture2D(64, 8) { name = bar };
         foreach (string tag in new[] { "XPText", "ItemText", "ConstructText", "MapCoordsText", "XP", "GLText", "TimerText", "IntroText" })
             new GameObject(tag) { tag = tag }.AddComponent<GUIText>();
+        new GameObject("Popup").AddComponent<Popup>();
         GameObject go = new GameObject("HUD");
         HUD hud = go.AddComponent<HUD>();
         hud.victory = new GameObject("Victory Text").AddComponent<GUIText>();
@@ -181,7 +182,7 @@ static class Levels
         Transform start = new GameObject("Start").transform;
         CharacterSpawner spawner = new GameObject("Spawner").AddComponent<CharacterSpawner>();
         spawner.startPos = start;
-        spawner.spawns.Add(new CharacterSpawner.CharacterSpawn { character = CharacterSelectionScreen.current, prefab = PlanetHeroPrefab() });
+        spawner.spawns.Add(new CharacterSpawner.CharacterSpawn { character = CharacterSelectionScreen.current, prefab = PlanetHeroPrefab(), mugShot = new Texture2D(32, 32) { name = "mugshot" } });
         CameraControl control = cam.gameObject.AddComponent<CameraControl>();
         cam.gameObject.AddComponent<LanveTixFollowCameraJnD>();
         Ground(new Vector3(0, -0.5f, 40), new Vector3(10, 1, 100));
