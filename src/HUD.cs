@@ -298,7 +298,7 @@ public class HUD : MonoBehaviour {
 		if (showVictory) {
 			int change = GetKeyboardInput();
 			if (change != 0) {
-				keyboardHighlight = keyboardHighlight >= 0 ? 1 - keyboardHighlight : 0;
+				keyboardHighlight = keyboardHighlight >= 0 ? (keyboardHighlight + 1) % 3 : 0;
 			}
 			if (Mathf.Abs(Event.current.mousePosition.x - mousePos.x) > 0.5f) {
 				mousePos.x = Event.current.mousePosition.x;
@@ -329,7 +329,7 @@ public class HUD : MonoBehaviour {
 					Utils.LoadScene("interface_character_select");
 				}
 			}
-			if (Master2D.ButtonWithSeparateClickArea("VICTORY_PLAY", "VICTORY_PLAY", translator.Translate("PlayNextMission"), buttonStyle, offset, keyboardHighlight == 0) || (select && keyboardHighlight == 0)) {
+			if (Master2D.ButtonWithSeparateClickArea("VICTORY_PLAY", "VICTORY_PLAY", translator.Translate("PlayNextMission"), buttonStyle, offset, keyboardHighlight == 2) || (select && keyboardHighlight == 2)) {
 				if (!lastMission) {
 					enabled = false;
 					sounds.Play(InterfaceSounds.Sound.Click);

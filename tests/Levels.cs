@@ -136,8 +136,9 @@ static class Levels
             cc.center = Vector3.up;
             GameObject model = Part(hero, "Model").gameObject;
             model.transform.localPosition = Vector3.zero;
-            Animation anim = Animated(model, "Run", "Stand Still", "jump up", "jump down", "float", "Death", "hit", "slip left", "strike", "plasma", "plasma upper", "gameover");
+            Animation anim = Animated(model, "Run", "Stand Still", "jump up", "jump down", "float", "Death", "hit", "slip left", "strike", "plasma", "plasma upper", "gameover", "mission_end");
             foreach (string loop in new[] { "Run", "Stand Still", "float", "strike", "plasma", "plasma upper" }) anim[loop].wrapMode = WrapMode.Loop;
+            anim["mission_end"].wrapMode = WrapMode.ClampForever;
             hero.AddComponent<CharacterStats>();
             LanveTixControllerJnD control = hero.AddComponent<LanveTixControllerJnD>();
             control.enableNavMeshCollision = true;
@@ -150,6 +151,14 @@ static class Levels
             inventory.standardShield = Part(hero, "Standard Shield");
             inventory.powerShield = Part(hero, "Power Shield");
             inventory.megaShield = Part(hero, "Mega Shield");
+            LimbLookup limbs = hero.AddComponent<LimbLookup>();
+            foreach (string bone in new[] { "CameraBone", "CameraTargetBone" })
+            {
+                Transform t = Part(model, bone).transform;
+                t.localPosition = bone == "CameraBone" ? new Vector3(0, 2, 3) : Vector3.up;
+                limbs.limbs.Add(new LimbLookup.Limb { name = bone, bone = t });
+            }
+            hero.AddComponent<CharacterVictoryPlanet>().renderRootGL = model.transform;
             LanveTixPlanetShot shot = hero.AddComponent<LanveTixPlanetShot>();
             shot.shotSource = Part(hero, "Hand").transform;
             shot.burst = Part(shot.shotSource.gameObject, "Burst").gameObject.AddComponent<RingBurst>();
@@ -185,6 +194,9 @@ static class Levels
         spawner.spawns.Add(new CharacterSpawner.CharacterSpawn { character = CharacterSelectionScreen.current, prefab = PlanetHeroPrefab(), mugShot = new Texture2D(32, 32) { name = "mugshot" } });
         CameraControl control = cam.gameObject.AddComponent<CameraControl>();
         cam.gameObject.AddComponent<LanveTixFollowCameraJnD>();
+        cam.gameObject.AddComponent<CameraEndScene>();
+        new GameObject("Music").AddComponent<Music>();
+        new GameObject("Item Respawner") { tag = "ItemRespawner" }.AddComponent<PickupRespawner>();
         Ground(new Vector3(0, -0.5f, 40), new Vector3(10, 1, 100));
         mesh = NavMesh(Vector3.zero, 9);
         return spawner.player.gameObject;
