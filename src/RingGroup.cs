@@ -54,7 +54,7 @@ public class RingGroup : MonoBehaviour {
 	public static bool AtLeastOneRingOn(Ring[] rings)
 	{
 		foreach (Ring r in rings) {
-			if (r.State.on) return true;
+			if (r.State != null && r.State.on) return true;
 		}
 		return false;
 	}

@@ -14,6 +14,7 @@ public class RingPass : MonoBehaviour {
 	private void OnTriggerEnter(Collider c)
 	{
 		if (passed || c.gameObject.tag != "Player") return;
+		passed = true;
 		
 		bool noRingHit = !RingGroup.AtLeastOneRingHit(ringGroup.rings);
 		if (noRingHit) {

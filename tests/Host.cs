@@ -33,6 +33,9 @@ static class Host
         SetStatic(typeof(Languages), "_defaultFont", null);
         SetStatic(typeof(Languages), "runCount", 0);
         GameSettings.state = null;
+        typeof(GameSettings).GetMethod("Relevel", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+        ControlHandler.SetIngameControls(true);
+        SaveDesperoStatus.spawnAtEnd = false;
         GameSettings.difficulty = GameSettings.Difficulty.Normal;
         GameSettings.audioMode = AudioMode.on;
         GameSettings.effect3D = false;
