@@ -93,7 +93,7 @@ public class LockActivator : MonoBehaviour
 		if (c.tag == "Player" && !LockpickHandler.CurrentlyPlaying && !unlocking)
 		{
 
-			unlocking = false;
+			unlocking = true;
 			StartCoroutine(LockpickHandler.LoadAndStart(lockType.ToString(), this));
 
 		}
@@ -108,6 +108,10 @@ public class LockActivator : MonoBehaviour
 		if (won)
 		{
 			StartCoroutine(Unlock());
+		}
+		else
+		{
+			unlocking = false;
 		}
 
 	}

@@ -26,8 +26,8 @@ namespace UnityEngine
         static readonly List<GameObject> deferred = new List<GameObject>();
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
-        static int pendingLevel = -1;
-        static bool pendingAdditive;
+        // Levels asked for this frame, loaded in order at the start of the next one.
+        static readonly List<KeyValuePair<int, bool>> pendingLoads = new List<KeyValuePair<int, bool>>();
         internal static int loadedLevel;
         internal static string loadedLevelName = "";
 
@@ -46,7 +46,7 @@ namespace UnityEngine
             objects.Clear(); deferred.Clear(); destroyQueue.Clear(); scenes.Clear(); invokes.Clear();
             Coroutines.all.Clear();
             log.Clear();
-            deferDepth = 0; pendingLevel = -1; loadedLevel = 0; loadedLevelName = ""; makingAsset = false;
+            deferDepth = 0; pendingLoads.Clear(); loadedLevel = 0; loadedLevelName = ""; makingAsset = false;
             page = null;
             cookies = "";
             Time.Reset();
@@ -94,18 +94,21 @@ namespace UnityEngine
         internal static void RequestLoad(int index, bool additive)
         {
             if (!HasScene(index)) { Debug.LogError("Level " + index + " couldn't be loaded because it has not been added to the build settings."); return; }
-            pendingLevel = index;
-            pendingAdditive = additive;
+            pendingLoads.Add(new KeyValuePair<int, bool>(index, additive));
         }
         /// <summary>Loads a scene at once (the host's start).</summary>
         public static void LoadScene(int index) { RequestLoad(index, false); DoPendingLoad(); }
 
         static void DoPendingLoad()
         {
-            if (pendingLevel < 0) return;
-            int index = pendingLevel;
-            pendingLevel = -1;
-            if (!pendingAdditive)
+            KeyValuePair<int, bool>[] loads = pendingLoads.ToArray();
+            pendingLoads.Clear();
+            foreach (KeyValuePair<int, bool> load in loads) Load(load.Key, load.Value);
+        }
+
+        static void Load(int index, bool additive)
+        {
+            if (!additive)
             {
                 foreach (GameObject go in objects.Where(g => g.transform.parent == null && !g.transform.root.gameObject.keepOnLoad).ToArray())
                     DestroyNow(go);
@@ -113,7 +116,7 @@ namespace UnityEngine
                 loadedLevelName = scenes[index].Key;
             }
             Compose(scenes[index].Value);
-            if (!pendingAdditive)
+            if (!additive)
                 foreach (MonoBehaviour b in Live().ToArray())
                 {
                     MethodInfo m = Messages.Find(b.GetType(), "OnLevelWasLoaded", index, true);
