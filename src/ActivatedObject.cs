@@ -16,9 +16,12 @@ public class ActivatedObject : MonoBehaviour
 	
 	public void Activate()
 	{
+		bool wasActivated = activated;
 		OnActivate();
 		
-		activated = true;
+		// OnActivate may switch the object off again (a strobe light toggles): keep what it left.
+		if (activated == wasActivated)
+			activated = true;
 	}
 
 	public void Deactivate()

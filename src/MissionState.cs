@@ -173,6 +173,16 @@ public abstract class MissionState : MonoBehaviour
 	private void Awake()
 	{
 
+		Initialize();
+		// A state set running in the scene starts once every object has had its Start.
+		StartCoroutine(ActivateAfterStart());
+
+	}
+
+	private System.Collections.IEnumerator ActivateAfterStart()
+	{
+
+		yield return null;
 		if (_running)
 		{
 
@@ -187,8 +197,6 @@ public abstract class MissionState : MonoBehaviour
 			Complete();
 
 		}
-
-		Initialize();
 
 	}
 	

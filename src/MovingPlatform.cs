@@ -115,8 +115,8 @@ public class MovingPlatform : ActivatedObject
 
 			SendMessage ("Resume", SendMessageOptions.DontRequireReceiver);
 
-			running = false;
 		}
+		running = false;
 	}
 
 	void Update ()
