@@ -45,12 +45,13 @@ public class AIMovementAnimation : MonoBehaviour {
 			return;
 		
 		AISpeedType st = FindSpeed();
+		// The looping move sound is started once and kept while moving.
 		if(st == AISpeedType.walk) {
-			if(snd_move != null)
+			if(snd_move != null && !sndsrc_move)
 				sndsrc_move = snd_move.PlayLooping(gameObject);
 			ai.anim.CrossFade("walk", ai.props.GetFadeInTime("walk"));
 		} else if(st == AISpeedType.run) {
-			if(snd_move != null)
+			if(snd_move != null && !sndsrc_move)
 				sndsrc_move = snd_move.PlayLooping(gameObject);
 			ai.anim.CrossFade("run", ai.props.GetFadeInTime("run"));
 		} else {

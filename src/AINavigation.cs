@@ -191,7 +191,7 @@ public class AINavigation : NavigatorBase, FlockMember {
 					currentFace.GetWaypoints(out w1, out w2, influenceRange);
 				}
 				catch(Exception ex) {
-					Debug.Log(ex, obstacle.gameObject);
+					Debug.Log(ex, hit.transform.gameObject);
 					// If the face or its waypoints can't be obtained, both candidates fall back to
 					// the previous waypoint so the agent keeps its detour.
 					w1 = prevWaypoint;

@@ -483,9 +483,6 @@ public class NavigationMesh : MonoBehaviour {
                 }
                 if (!foundOne) {
                     n.currentPolygon = FindQuadForPoint(start);
-                    if (n.currentPolygon != null) {
-                        break;
-                    }
                 }
 
 

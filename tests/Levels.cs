@@ -136,7 +136,7 @@ static class Levels
             cc.center = Vector3.up;
             GameObject model = Part(hero, "Model").gameObject;
             model.transform.localPosition = Vector3.zero;
-            Animation anim = Animated(model, "Run", "Stand Still", "jump up", "jump down", "float", "Death", "hit", "slip left", "strike", "plasma", "plasma upper", "gameover", "mission_end");
+            Animation anim = Animated(model, "Run", "Stand Still", "jump up", "jump down", "float", "Death", "hit", "slip left", "strike", "plasma", "plasma upper", "gameover", "mission_end", "gethit1", "gethit2");
             foreach (string loop in new[] { "Run", "Stand Still", "float", "strike", "plasma", "plasma upper" }) anim[loop].wrapMode = WrapMode.Loop;
             anim["mission_end"].wrapMode = WrapMode.ClampForever;
             hero.AddComponent<CharacterStats>();
@@ -151,6 +151,9 @@ static class Levels
             inventory.standardShield = Part(hero, "Standard Shield");
             inventory.powerShield = Part(hero, "Power Shield");
             inventory.megaShield = Part(hero, "Mega Shield");
+            GameObject impact = Part(hero, "Impact").gameObject;
+            impact.AddComponent<SphereCollider>().isTrigger = true;
+            impact.AddComponent<MeleeImpactCollider>();
             LimbLookup limbs = hero.AddComponent<LimbLookup>();
             foreach (string bone in new[] { "CameraBone", "CameraTargetBone" })
             {

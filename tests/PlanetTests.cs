@@ -198,3 +198,95 @@ public class PlanetConstructTests
         Assert.Equal(2, (int)Host.Get(mines[1], "hitPoints"));
     }
 }
+
+public class EnemyAITests
+{
+    static GameObject Spider(Vector3 at)
+    {
+        GameObject spider = new GameObject("Spider") { tag = "Enemy" };
+        spider.transform.position = at;
+        spider.AddComponent<MeshRenderer>();
+        Levels.Animated(spider, "stand", "run", "walk", "attack", "fall", "hit", "attackloop");
+        AIObject ai = spider.AddComponent<AIObject>();
+        ai.sleepRange = 40;
+        ai.state = AIState.asleep;
+        spider.AddComponent<AINavigation>();
+        spider.AddComponent<AIMovement>();
+        AIEyes eyes = spider.AddComponent<AIEyes>();
+        eyes.viewingRange = 25;
+        eyes.viewingAngle = -1;
+        eyes.rootObject = spider;
+        CharacterStatus status = spider.AddComponent<CharacterStatus>();
+        status.health = status.maxHealth = 30;
+        spider.AddComponent<AIAsleep>();
+        spider.AddComponent<AIIdle>();
+        spider.AddComponent<AIHostileMeleeCombat>().meleeRange = 2;
+        spider.AddComponent<AIDead>().experience = CharacterStats.ExperienceType.KillSpider;
+        spider.AddComponent<AILeash>();
+        spider.AddComponent<HitFlash>().flashMaterial = new Material("Flash");
+        spider.AddComponent<AIMovementAnimation>().moveSound = "spiderwalk";
+        GameObject claw = new GameObject("Claw");
+        claw.transform.parent = spider.transform;
+        claw.transform.localPosition = new Vector3(0, 1, 1);
+        claw.AddComponent<MeleeWeapon>().type = PlanetHitType.bite;
+        SphereCollider reach = claw.AddComponent<SphereCollider>();
+        reach.isTrigger = true;
+        reach.radius = 1.5f;
+        spider.AddComponent<CapsuleCollider>();
+        spider.AddComponent<Rigidbody>().isKinematic = true;
+        return spider;
+    }
+
+    [Fact]
+    public void AnEnemySleepsUntilInRangeThenChasesAndFightsAndDiesForXP()
+    {
+        Host.Reset();
+        GameSettings.Reset();
+        GameObject hero = null, spider = null;
+        Engine.Compose(() =>
+        {
+            NavigationMesh mesh;
+            hero = Levels.Planet(out mesh);
+            new GameObject("Range System").AddComponent<RangeSystem>();
+            new GameObject("Visibility System").AddComponent<VisibilitySystem>();
+            PlayerEyesAndRange eyes = hero.AddComponent<PlayerEyesAndRange>();
+            eyes.rootObject = hero;
+            spider = Spider(new Vector3(0, 0, 70));
+        });
+        Engine.Run(10);
+        AIObject ai = spider.GetComponent<AIObject>();
+        Assert.Equal(AIState.asleep, ai.state);
+        Assert.False(spider.renderer.enabled);
+
+        hero.transform.position = new Vector3(0, 0, 50);
+        Assert.True(Engine.RunUntil(() => ai.state == AIState.hostile, 120));
+        Assert.True(spider.renderer.enabled);
+        int sources = 0;
+        Assert.True(Engine.RunUntil(() =>
+        {
+            sources = Mathf.Max(sources, spider.GetComponents<AudioSource>().Length);
+            return Vector3.Distance(spider.transform.position, hero.transform.position) < 3;
+        }, 300));
+        Assert.Equal(1, sources);
+
+        // It fights: its claw swings, and hurts the hero it meets while it swings.
+        CharacterStats stats = hero.GetComponent<CharacterStats>();
+        MeleeWeapon claw = spider.GetComponentInChildren<MeleeWeapon>();
+        Assert.True(Engine.RunUntil(() => claw.lethal, 300));
+        hero.transform.position += Vector3.right * 10;
+        Engine.Step();
+        hero.transform.position = claw.transform.position - Vector3.up;
+        Engine.Step();
+        Assert.Equal(stats.maxEnergy - 10 * GameSettings.GetDamageModifier(), stats.energy, 3);
+
+        // Hit enough, it dies and gives its XP.
+        float xp = stats.experience;
+        BulletBase shot = hero.AddComponent<BulletBase>();
+        shot.source = hero;
+        shot.damage = 40;
+        spider.SendMessage("HitByBullet", shot);
+        Assert.True(Engine.RunUntil(() => spider == null, 300));
+        Assert.Equal(xp + stats.killSpiderExperience * GameSettings.GetExperienceModifier(), stats.experience, 3);
+        Host.NoExceptions();
+    }
+}
