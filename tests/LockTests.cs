@@ -77,4 +77,111 @@ public class LockTests
         Assert.True(Engine.RunUntil(() => !activator.renderer.enabled, 60));
         Host.NoExceptions();
     }
+
+    static TileBoard ElectronicLock(float gameTime)
+    {
+        TileBoard board = null;
+        Engine.Compose(() =>
+        {
+            Host.Master();
+            GLInterface iface = new GameObject("Minigame Interface").AddComponent<GLInterface>();
+            iface.gameObject.layer = LayerMask.NameToLayer("Minigame");
+            iface.styles.title = new GUIStyle();
+            GameObject root = new GameObject("Electronic Lock") { tag = "LockGame" };
+            board = root.AddComponent<TileBoard>();
+            board.normal = new EleclockDifficulty(20, 3, 3, gameTime);
+            board.getReadyTime = 0.5f;
+            board.targetCamera = new GameObject("Lock Camera").AddComponent<Camera>();
+            board.statusElement = Scenes.Element2D(root.transform, "LOCK_STATUS", new Rect(10, 10, 300, 40), "").gameObject.AddComponent<GLMinigameStatus>();
+            board.statusElement.getReadyMessage.textID = "GetReady";
+            board.statusElement.wellDoneMessage.textID = "WellDone";
+            board.statusElement.failedMessage.textID = "Failed";
+            board.quitButton = Scenes.Element2D(root.transform, "LOCK_QUIT", new Rect(10, 700, 200, 40), "").gameObject.AddComponent<InterfaceButton>();
+            board.quitButton.labelID = "Close";
+            board.quitButton.doNothing = true;
+            GameObject cursor = new GameObject("Cursor");
+            cursor.transform.parent = root.transform;
+            board.cursor = cursor.AddComponent<TileCursor>();
+            board.cursor.board = board;
+            new GameObject("Cursor Image").AddComponent<MeshRenderer>().transform.parent = cursor.transform;
+            board.tilePrefab = Levels.Prefab("Tile", tile =>
+            {
+                tile.AddComponent<MeshRenderer>();
+                tile.AddComponent<BoxCollider>();
+                tile.AddComponent<TileInteraction>();
+            });
+        });
+        return board;
+    }
+
+    // The order of the home places on the board, read row by row; the missing tile as -1.
+    static int[] Layout(TileBoard board)
+    {
+        int[] s = new int[9];
+        for (int i = 0; i < 3; i++)
+            for (int j = 0; j < 3; j++)
+                s[j * 3 + i] = board.tiles[i, j].MissingTile ? -1 : board.tiles[i, j].homeJ * 3 + board.tiles[i, j].homeI;
+        return s;
+    }
+
+    // The tiles to click, in order, to bring the board home (breadth-first over the 3x3 puzzle).
+    static System.Collections.Generic.List<int> Solve(int[] start, int missingHome)
+    {
+        System.Func<int[], string> key = a => string.Join(",", a);
+        int[] goal = new int[9];
+        for (int k = 0; k < 9; k++) goal[k] = k == missingHome ? -1 : k;
+        var back = new System.Collections.Generic.Dictionary<string, System.Tuple<string, int>> { { key(start), null } };
+        var queue = new System.Collections.Generic.Queue<int[]>();
+        queue.Enqueue(start);
+        while (queue.Count > 0)
+        {
+            int[] a = queue.Dequeue();
+            if (key(a) == key(goal)) break;
+            int hole = System.Array.IndexOf(a, -1);
+            foreach (int d in new[] { -3, 3, -1, 1 })
+            {
+                int t = hole + d;
+                if (t < 0 || t > 8 || (d == 1 || d == -1) && t / 3 != hole / 3) continue;
+                int[] b = (int[])a.Clone();
+                b[hole] = b[t]; b[t] = -1;
+                if (back.ContainsKey(key(b))) continue;
+                back[key(b)] = System.Tuple.Create(key(a), t);
+                queue.Enqueue(b);
+            }
+        }
+        var clicks = new System.Collections.Generic.List<int>();
+        for (string k = key(goal); back[k] != null; k = back[k].Item1) clicks.Insert(0, back[k].Item2);
+        return clicks;
+    }
+
+    [Fact]
+    public void TheElectronicLockShufflesThenASolvedBoardCompletesAndTimeOutFails()
+    {
+        Host.Reset();
+        TileBoard board = ElectronicLock(120);
+        Assert.True(Engine.RunUntil(() => board.state == TileBoard.State.Playing, 400));
+        int[] shuffled = Layout(board);
+        Assert.NotEqual(new[] { 0, 1, 2, 3, 4, 5, 6, 7, -1 }, shuffled);
+        Assert.Contains(-1, shuffled);
+
+        // The arrows and Jump slide a tile next to the gap; clicks slide the rest home.
+        int gap = System.Array.IndexOf(shuffled, -1);
+        Engine.Run(15);
+        Host.Press(gap % 3 > 0 ? KeyCode.LeftArrow : KeyCode.RightArrow);
+        Host.PressButton("Jump");
+        Assert.NotEqual(gap, System.Array.IndexOf(Layout(board), -1));
+        foreach (int cell in Solve(Layout(board), 2))
+        {
+            board.tiles[cell % 3, cell / 3].gameObject.SendMessage("OnMouseDown");
+            Engine.Step();
+        }
+        Assert.Equal(TileBoard.State.Completed, board.state);
+        Host.NoExceptions();
+
+        Host.Reset();
+        board = ElectronicLock(1);
+        Assert.True(Engine.RunUntil(() => board.state == TileBoard.State.Playing, 400));
+        Assert.True(Engine.RunUntil(() => board.state == TileBoard.State.Failed, 60));
+        Host.NoExceptions();
+    }
 }
