@@ -132,8 +132,12 @@ public class Mechlock : MonoBehaviour {
         }
     }
     
-    private void Start() {
+    // Set before any Start, as the beams read it in theirs.
+    private void Awake() {
         instance = this;
+    }
+
+    private void Start() {
         SetupDifficulty();
         sounds.Initialize();
         

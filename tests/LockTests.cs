@@ -184,4 +184,113 @@ public class LockTests
         Assert.True(Engine.RunUntil(() => board.state == TileBoard.State.Failed, 60));
         Host.NoExceptions();
     }
+
+    static Mechlock MechanicalLock(params Vector3[] beams)
+    {
+        Mechlock mechlock = null;
+        Engine.Compose(() =>
+        {
+            Host.Master();
+            GLInterface iface = new GameObject("Minigame Interface").AddComponent<GLInterface>();
+            iface.gameObject.layer = LayerMask.NameToLayer("Minigame");
+            iface.styles.title = new GUIStyle();
+            new GameObject("Listener").AddComponent<AudioListener>();
+            // The beams are made first, as a scene may list them first.
+            foreach (Vector3 beamAt in beams)
+            {
+                GameObject alarm = new GameObject("Alarm");
+                alarm.transform.position = beamAt;
+                alarm.transform.rotation = Quaternion.Euler(90, 0, 0);
+                alarm.AddComponent<MechlockAlarm>().rotationSpeed = 0;
+                GameObject beamObject = new GameObject("Beam");
+                beamObject.transform.parent = alarm.transform;
+                beamObject.AddComponent<MeshRenderer>();
+                MechlockBeam beam = beamObject.AddComponent<MechlockBeam>();
+                beam.alarm = alarm.GetComponent<MechlockAlarm>();
+                beam.range = 5;
+            }
+            GameObject resources = new GameObject("Resources");
+            resources.AddComponent<MechlockResources>().materials = new[] { new Material("1"), new Material("2") };
+            GameObject root = new GameObject("Mechanical Lock") { tag = "LockGame" };
+            mechlock = root.AddComponent<Mechlock>();
+            mechlock.getreadyTime = 0.3f;
+            mechlock.normal = new MechlockDifficulty(20, 1);
+            mechlock.statusElement = Scenes.Element2D(root.transform, "MECH_STATUS", new Rect(10, 10, 300, 40), "").gameObject.AddComponent<GLMinigameStatus>();
+            mechlock.reminderElement = Scenes.Element2D(root.transform, "MECH_REMINDER", new Rect(10, 60, 300, 40), "").gameObject.AddComponent<GLReminder>();
+            mechlock.quitButton = Scenes.Element2D(root.transform, "MECH_QUIT", new Rect(10, 700, 200, 40), "").gameObject.AddComponent<InterfaceButton>();
+            mechlock.quitButton.doNothing = true;
+            mechlock.sounds.alarm = "alarm";
+            mechlock.sounds.openLock = "openlock";
+            mechlock.locks = new MechlockLock[2];
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject l = new GameObject("Lock " + i);
+                l.transform.position = new Vector3(i == 0 ? 10 : -10, 0, 10);
+                MechlockLock mlock = l.AddComponent<MechlockLock>();
+                mlock.pointLight = l.AddComponent<Light>();
+                mlock.numberPlane = new GameObject("Number");
+                mlock.numberPlane.AddComponent<MeshRenderer>();
+                mlock.lockPlane = new GameObject("Plane");
+                mlock.lockPlane.AddComponent<MeshRenderer>();
+                mlock.radius = 1.5f;
+                mechlock.locks[i] = mlock;
+            }
+            GameObject ball = new GameObject("Ball");
+            ball.AddComponent<Rigidbody>().useGravity = false;
+            ball.AddComponent<SphereCollider>();
+            mechlock.player = ball.AddComponent<MechlockPlayer>();
+            mechlock.player.mechlock = mechlock;
+            mechlock.player.radius = 0.5f;
+        });
+        return mechlock;
+    }
+
+    static void Steer(Mechlock mechlock, Vector3 to, int frames)
+    {
+        Transform ball = mechlock.player.transform;
+        for (int i = 0; i < frames && Mechlock.state == Mechlock.State.Playing; i++)
+        {
+            Vector3 d = to - ball.position;
+            Input.SetAxis("Horizontal", Mathf.Clamp(d.x, -1, 1));
+            Input.SetAxis("Vertical", Mathf.Clamp(d.z, -1, 1));
+            ball.rigidbody.velocity *= 0.8f;
+            Engine.Step();
+            if (d.magnitude < 0.5f) break;
+        }
+        Input.SetAxis("Horizontal", 0);
+        Input.SetAxis("Vertical", 0);
+    }
+
+    [Fact]
+    public void TheMechanicalLockOpensInOrderAndFailsOnAWrongLockOrABeam()
+    {
+        Host.Reset();
+        Mechlock mechlock = MechanicalLock(new Vector3(0, 0, -40));
+        Engine.Step();
+        Assert.Equal(Mechlock.State.GetReady, Mechlock.state);
+        Assert.True(Engine.RunUntil(() => Mechlock.state == Mechlock.State.Playing, 30));
+        Steer(mechlock, mechlock.locks[0].transform.position, 300);
+        Assert.True(mechlock.locks[0].unlocked);
+        Steer(mechlock, mechlock.locks[1].transform.position, 400);
+        Assert.Equal(Mechlock.State.Completed, Mechlock.state);
+        Host.NoExceptions();
+
+        // The wrong lock first deadlocks it and fails the game.
+        Host.Reset();
+        mechlock = MechanicalLock(new Vector3(0, 0, -40));
+        Assert.True(Engine.RunUntil(() => Mechlock.state == Mechlock.State.Playing, 30));
+        Steer(mechlock, mechlock.locks[1].transform.position, 300);
+        Assert.True(mechlock.locks[1].deadlocked);
+        Assert.Equal(Mechlock.State.Failed, Mechlock.state);
+        Host.NoExceptions();
+
+        // A beam in the way sounds the alarms after its grace.
+        Host.Reset();
+        mechlock = MechanicalLock(new Vector3(10, 0, 5));
+        Assert.True(Engine.RunUntil(() => Mechlock.state == Mechlock.State.Playing, 30));
+        Steer(mechlock, mechlock.locks[0].transform.position, 300);
+        Assert.True(Engine.RunUntil(() => Mechlock.state == Mechlock.State.Failed, 120));
+        Assert.True(Engine.RunUntil(() => Mechlock.state == Mechlock.State.None, 150));
+        Host.NoExceptions();
+    }
 }
