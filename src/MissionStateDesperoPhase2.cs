@@ -76,6 +76,7 @@ public class MissionStateDesperoPhase2 : MissionState
 
 		hostile.StopShooting();
 
+		StopCoroutine("Shoot");
 		StopCoroutine("CheckVictory");
 		StopCoroutine("MonitorHealth");
 

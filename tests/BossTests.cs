@@ -4,23 +4,23 @@ using Xunit;
 
 public class BossTests
 {
-    [Fact]
-    public void TheThreePhasesRunUntilTheBossDiesAndVictoryIsSent()
+    GameObject hero;
+    DesperoHostile boss;
+    EndSceneTrigger arena;
+    MissionStateDesperoPhase1 phase1;
+    MissionStateDesperoPhase2 phase2;
+    MissionStateDesperoPhase3 phase3;
+    MissionStateDesperoVictory victory;
+    LockpickCameraPan overview;
+    Rigidbody box;
+
+    void Compose()
     {
         Host.Reset();
         GameSettings.Reset();
         Engine.AddScene("Planet_3", () => { });
         Engine.AddScene("interface_main", () => new GameObject("Menu"));
         Engine.LoadScene(0);
-        GameObject hero = null;
-        DesperoHostile boss = null;
-        EndSceneTrigger arena = null;
-        MissionStateDesperoPhase1 phase1 = null;
-        MissionStateDesperoPhase2 phase2 = null;
-        MissionStateDesperoPhase3 phase3 = null;
-        MissionStateDesperoVictory victory = null;
-        LockpickCameraPan overview = null;
-        Rigidbody box = null;
         Engine.Compose(() =>
         {
             NavigationMesh mesh;
@@ -90,7 +90,12 @@ public class BossTests
             foreach (MissionState phase in new MissionState[] { phase1, phase2, phase3 }) phase.unlockOnFailure.Add(victory);
         });
         Engine.Run(3);
+    }
 
+    [Fact]
+    public void TheThreePhasesRunUntilTheBossDiesAndVictoryIsSent()
+    {
+        Compose();
         // Into the arena: the camera shows it, the boss music plays, the boss bar shows.
         hero.transform.position = new Vector3(0, 0, 20);
         Assert.True(Engine.RunUntil(() => arena.cameraCtrl.currentScript == overview, 60));
@@ -119,5 +124,20 @@ public class BossTests
         Assert.True(Engine.RunUntil(() => victory.running, 30));
         Assert.True(Engine.RunUntil(() => GameSettings.victory, 200));
         Host.NoExceptions();
+    }
+
+    [Fact]
+    public void HurtWhileFlyingToThePlatformTheBossDoesNotShootInPhaseThree()
+    {
+        Compose();
+        phase3.percentageSwitch = 0.9f;
+        hero.transform.position = new Vector3(0, 0, 20);
+        Assert.True(Engine.RunUntil(() => phase2.running, 600));
+        Assert.True(Engine.RunUntil(() => !boss.shield.enabled, 100));
+        BulletBase hit = hero.AddComponent<BulletBase>();
+        hit.damage = boss.maxHitpoints * 0.4f;
+        boss.SendMessage("HitByBullet", hit);
+        Assert.True(Engine.RunUntil(() => phase3.running, 10));
+        Assert.False(Engine.RunUntil(() => GameObject.Find("Blast(Clone)") != null, 200));
     }
 }
