@@ -34,6 +34,8 @@ public class PlasmaBridge : MonoBehaviour
 
 	IEnumerator SwitchOff ()
 	{
+		activated = false;
+
 		yield return StartCoroutine (FadeTo (1, 0, 1.0f));
 
 		collider.isTrigger = true;
@@ -42,8 +44,6 @@ public class PlasmaBridge : MonoBehaviour
 		{
 			r.enabled = false;
 		}
-
-		activated = false;
 	}
 
 	IEnumerator FadeTo (float src, float tgt, float duration)

@@ -169,6 +169,37 @@ public class PlanetConstructTests
     }
 
     [Fact]
+    public void APlasmaBridgeStandsWhileFlightIsHeldAndFadesOnceWhenItEnds()
+    {
+        Host.Reset();
+        GameObject hero = null;
+        BoxCollider bridge = null;
+        Engine.Compose(() =>
+        {
+            NavigationMesh mesh;
+            hero = Levels.Planet(out mesh);
+            bridge = new GameObject("Plasma Bridge").AddComponent<BoxCollider>();
+            bridge.gameObject.AddComponent<MeshRenderer>();
+            bridge.gameObject.AddComponent<PlasmaBridge>();
+        });
+        Engine.Run(3);
+        LanveTixInventory inventory = hero.GetComponent<LanveTixInventory>();
+        Assert.True(bridge.isTrigger);
+        inventory.currentItem = ItemType.flight;
+        Engine.Run(2);
+        Assert.False(bridge.isTrigger);
+        Assert.True(bridge.renderer.enabled);
+        inventory.currentItem = ItemType.none;
+        Assert.True(Engine.RunUntil(() => bridge.isTrigger, 60));
+        Assert.False(bridge.renderer.enabled);
+        // Flight again right after the fade: the bridge stays up.
+        inventory.currentItem = ItemType.flight;
+        Engine.Run(1);
+        Assert.False(Engine.RunUntil(() => bridge.isTrigger, 60));
+        Host.NoExceptions();
+    }
+
+    [Fact]
     public void AMeleeSwingHitsEveryEnemyItMeets()
     {
         Host.Reset();
