@@ -131,4 +131,49 @@ public class MissionTests
         Assert.True(retry.running);
         Host.NoExceptions();
     }
+
+    [Fact]
+    public void AWaveSpawnsAtItsPointsAndCompletesWhenAllAreKilled()
+    {
+        MissionStateWave wave = null;
+        WaveSpawnGroup group = null;
+        MissionTrigger next = null;
+        Planet(() =>
+        {
+            new GameObject("Range System").AddComponent<RangeSystem>();
+            new GameObject("Visibility System").AddComponent<VisibilitySystem>();
+            hero.AddComponent<PlayerEyesAndRange>().rootObject = hero;
+            new GameObject("Flocks").AddComponent<FlockManager>();
+            group = new GameObject("Spawn Group").AddComponent<WaveSpawnGroup>();
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject point = new GameObject("Spawn Point");
+                point.transform.position = new Vector3(i * 1.5f, 0, 30);
+                point.transform.parent = group.transform;
+                point.AddComponent<SpawnPoint>();
+            }
+            GameObject spider = Engine.Asset(() => EnemyAITests.Spider(Vector3.zero));
+            WaveManager manager = new GameObject("Waves").AddComponent<WaveManager>();
+            manager.flockCreator = new GameObject("Flock").AddComponent<FlockCreator>();
+            manager.waves = new[] { new Wave { spawnSets = new[] { new SpawnSet { target = group, prefabsToSpawn = new[] { spider, spider } } } } };
+            wave = State<MissionStateWave>("Wave");
+            wave.manager = manager;
+            wave._running = true;
+            next = Zone("Next", new Vector3(0, 1, -20), Vector3.one).AddComponent<MissionTrigger>();
+            wave.unlocks.Add(next);
+        });
+        Assert.True(Engine.RunUntil(() => group.spawned.Count == 2, 30));
+        AIObject[] spiders = group.spawned.ConvertAll(go => go.GetComponent<AIObject>()).ToArray();
+        Assert.True(Vector3.Distance(new Vector3(0, 0, 30), spiders[0].transform.position) < 1);
+        Assert.True(Vector3.Distance(new Vector3(1.5f, 0, 30), spiders[1].transform.position) < 1);
+        Assert.True(Engine.RunUntil(() => spiders[1].state == AIState.hostile, 10));
+
+        BulletBase shot = hero.AddComponent<BulletBase>();
+        shot.source = hero;
+        shot.damage = 40;
+        foreach (AIObject ai in spiders) ai.SendMessage("HitByBullet", shot);
+        Assert.False(wave.completed);
+        Assert.True(Engine.RunUntil(() => next.running, 300));
+        Host.NoExceptions();
+    }
 }

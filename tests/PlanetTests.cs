@@ -232,7 +232,7 @@ public class PlanetConstructTests
 
 public class EnemyAITests
 {
-    static GameObject Spider(Vector3 at)
+    internal static GameObject Spider(Vector3 at)
     {
         GameObject spider = new GameObject("Spider") { tag = "Enemy" };
         spider.transform.position = at;
