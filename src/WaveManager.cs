@@ -67,13 +67,13 @@ public class WaveManager : MonoBehaviour
 		if (flockCreator == null)
 		{
 			f = new Flock ();
+
+			flockManager.AddFlock (f);
 		}
 		else
 		{
 			f = flockCreator.flock;
 		}
-
-		flockManager.AddFlock (f);
 
 		foreach (var w in waves)
 		{

@@ -176,4 +176,41 @@ public class MissionTests
         Assert.True(Engine.RunUntil(() => next.running, 300));
         Host.NoExceptions();
     }
+
+    class Drone : MonoBehaviour, FlockMember
+    {
+        public int pushes;
+        public Vector3 desiredVelocity { get { return Vector3.zero; } }
+        public Vector3 position { get { return transform.position; } }
+        public float influenceRange { get { return 5; } }
+        public bool isActive { get { return true; } }
+        public void ApplyQueueForce(Vector3 force) { }
+        public void ApplyRepulseForce(Vector3 force) { pushes++; }
+    }
+
+    [Fact]
+    public void AWaveJoinsTheFlockOfItsCreatorOnce()
+    {
+        WaveSpawnGroup group = null;
+        Planet(() =>
+        {
+            new GameObject("Flocks").AddComponent<FlockManager>();
+            GameObject point = new GameObject("Spawn Point");
+            point.AddComponent<SpawnPoint>();
+            point.transform.parent = (group = new GameObject("Spawn Group").AddComponent<WaveSpawnGroup>()).transform;
+            group.hostileOnSpawn = false;
+            GameObject drone = Levels.Prefab("Drone", go => go.AddComponent<Drone>());
+            WaveManager manager = new GameObject("Waves").AddComponent<WaveManager>();
+            manager.flockCreator = new GameObject("Flock").AddComponent<FlockCreator>();
+            manager.waves = new[] { new Wave { spawnSets = new[] { new SpawnSet { target = group, prefabsToSpawn = new[] { drone, drone } } } } };
+            MissionStateWave wave = State<MissionStateWave>("Wave");
+            wave.manager = manager;
+            wave._running = true;
+        });
+        Assert.True(Engine.RunUntil(() => group.spawned.Count == 2, 150));
+        Drone first = group.spawned[0].GetComponent<Drone>();
+        int before = first.pushes;
+        Engine.Run(10);
+        Assert.Equal(before + 10, first.pushes);
+    }
 }
