@@ -132,6 +132,18 @@ public class MissionTests
         Host.NoExceptions();
     }
 
+    /// <summary>A running wave state whose one wave spawns the prefab twice in the group, as one creator's flock.</summary>
+    static MissionStateWave TwoInAWave(WaveSpawnGroup group, GameObject prefab)
+    {
+        WaveManager manager = new GameObject("Waves").AddComponent<WaveManager>();
+        manager.flockCreator = new GameObject("Flock").AddComponent<FlockCreator>();
+        manager.waves = new[] { new Wave { spawnSets = new[] { new SpawnSet { target = group, prefabsToSpawn = new[] { prefab, prefab } } } } };
+        MissionStateWave wave = State<MissionStateWave>("Wave");
+        wave.manager = manager;
+        wave._running = true;
+        return wave;
+    }
+
     [Fact]
     public void AWaveSpawnsAtItsPointsAndCompletesWhenAllAreKilled()
     {
@@ -153,12 +165,7 @@ public class MissionTests
                 point.AddComponent<SpawnPoint>();
             }
             GameObject spider = Engine.Asset(() => EnemyAITests.Spider(Vector3.zero));
-            WaveManager manager = new GameObject("Waves").AddComponent<WaveManager>();
-            manager.flockCreator = new GameObject("Flock").AddComponent<FlockCreator>();
-            manager.waves = new[] { new Wave { spawnSets = new[] { new SpawnSet { target = group, prefabsToSpawn = new[] { spider, spider } } } } };
-            wave = State<MissionStateWave>("Wave");
-            wave.manager = manager;
-            wave._running = true;
+            wave = TwoInAWave(group, spider);
             next = Zone("Next", new Vector3(0, 1, -20), Vector3.one).AddComponent<MissionTrigger>();
             wave.unlocks.Add(next);
         });
@@ -200,12 +207,7 @@ public class MissionTests
             point.transform.parent = (group = new GameObject("Spawn Group").AddComponent<WaveSpawnGroup>()).transform;
             group.hostileOnSpawn = false;
             GameObject drone = Levels.Prefab("Drone", go => go.AddComponent<Drone>());
-            WaveManager manager = new GameObject("Waves").AddComponent<WaveManager>();
-            manager.flockCreator = new GameObject("Flock").AddComponent<FlockCreator>();
-            manager.waves = new[] { new Wave { spawnSets = new[] { new SpawnSet { target = group, prefabsToSpawn = new[] { drone, drone } } } } };
-            MissionStateWave wave = State<MissionStateWave>("Wave");
-            wave.manager = manager;
-            wave._running = true;
+            TwoInAWave(group, drone);
         });
         Assert.True(Engine.RunUntil(() => group.spawned.Count == 2, 150));
         Drone first = group.spawned[0].GetComponent<Drone>();
