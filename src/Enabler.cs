@@ -1,18 +1,14 @@
 /*
  * Holds the EnableCallbacks registered with it (every ManagedClip) and forwards its OnEnable and
- * OnDisable to them. It lives across scene loads; when a new level has loaded, the clips are told
- * that the old scene went away (OnDisable) and the new one is there (OnEnable).
+ * OnDisable to them. It is an object of the scene: when that scene unloads, the clips are told that
+ * it went away (OnDisable). The list is kept for the next Enabler, since a clip registers only once.
  */
 using System.Collections.Generic;
 using UnityEngine;
 
 public class Enabler : MonoBehaviour {
 
-    List<EnableCallbacks> callbacks = new List<EnableCallbacks>();
-
-    void Awake() {
-        DontDestroyOnLoad(gameObject);
-    }
+    static List<EnableCallbacks> callbacks = new List<EnableCallbacks>();
 
     public void Add(EnableCallbacks callback) {
         callbacks.Add(callback);
@@ -28,10 +24,5 @@ public class Enabler : MonoBehaviour {
         foreach (EnableCallbacks callback in callbacks.ToArray()) {
             callback.OnDisable();
         }
-    }
-
-    void OnLevelWasLoaded(int level) {
-        OnDisable();
-        OnEnable();
     }
 }

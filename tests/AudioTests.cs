@@ -70,4 +70,46 @@ public class AudioTests
         Assert.Single(hum.sources);
         Host.NoExceptions();
     }
+
+    [Fact]
+    public void ALevelsMusicKeepsItsSourcesAfterTheLoadAndCrossFades()
+    {
+        Host.Reset();
+        Engine.AddScene("interface_main", () =>
+        {
+            new GameObject("Listener").AddComponent<AudioListener>();
+            new GameObject("MenuMusic").AddComponent<MenuMusic>().menumusic = "menu-theme";
+        });
+        Engine.AddScene("level", () =>
+        {
+            new GameObject("Listener").AddComponent<AudioListener>();
+            GameMusic music = new GameObject("GameMusic").AddComponent<GameMusic>();
+            music.levelMusicID = "level-theme";
+            music.battleMusicID = "battle-theme";
+        });
+        Engine.LoadScene(0);
+        Engine.Run(2);
+        Application.LoadLevel("level");
+        Engine.Run(2);
+        ManagedClip level = ManagedAudio.GetMusic("level-theme");
+        AudioSource track = Assert.Single(level.sources);
+        AudioSource battle = Assert.Single(ManagedAudio.GetMusic("battle-theme").sources);
+
+        GameSettings.Load();
+        GameSettings.ToggleAudio();
+        Assert.Equal(AudioMode.off, GameSettings.audioMode);
+        Assert.Equal(0, track.volume);
+        GameSettings.ToggleAudio();
+        GameSettings.ToggleAudio();
+        Assert.Equal(1, track.volume);
+
+        GameMusic.PlayMusic("battle-theme");
+        Engine.Run(15);
+        Assert.True(battle.isPlaying);
+        Assert.InRange(track.volume, 0.1f, 0.9f);
+        Engine.Run(20);
+        Assert.InRange(track.volume, 0, 0.1f);
+        Assert.False(track.isPlaying);
+        Host.NoExceptions();
+    }
 }
