@@ -84,10 +84,13 @@ public class LockTests
         Engine.Compose(() =>
         {
             Host.Master();
+            // The lock's screen starts before its interface opens it.
+            GameObject root = new GameObject("Electronic Lock") { tag = "LockGame" };
+            InterfaceScreen screen = root.AddComponent<InterfaceScreen>();
             GLInterface iface = new GameObject("Minigame Interface").AddComponent<GLInterface>();
             iface.gameObject.layer = LayerMask.NameToLayer("Minigame");
             iface.styles.title = new GUIStyle();
-            GameObject root = new GameObject("Electronic Lock") { tag = "LockGame" };
+            iface.startScreen = screen;
             board = root.AddComponent<TileBoard>();
             board.normal = new EleclockDifficulty(20, 3, 3, gameTime);
             board.getReadyTime = 0.5f;
@@ -158,8 +161,10 @@ public class LockTests
     public void TheElectronicLockShufflesThenASolvedBoardCompletesAndTimeOutFails()
     {
         Host.Reset();
-        TileBoard board = ElectronicLock(120);
+        TileBoard board = ElectronicLock(65);
         Assert.True(Engine.RunUntil(() => board.state == TileBoard.State.Playing, 400));
+        Engine.Run(10);
+        Assert.NotNull(Host.Drawn("Time remaining 1:05"));
         int[] shuffled = Layout(board);
         Assert.NotEqual(new[] { 0, 1, 2, 3, 4, 5, 6, 7, -1 }, shuffled);
         Assert.Contains(-1, shuffled);
