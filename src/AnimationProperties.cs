@@ -1,8 +1,10 @@
 /*
- * Sits on each animated model and holds, per animation clip name, the cross-fade-in time and the
- * base playback speed. Callers find it with GetComponentInChildren and ask by clip name; a clip that
- * is not listed gets the defaults. The base speed is stored here rather than read back from the
- * AnimationState, because callers scale the state's speed by bonuses on top of it.
+ * Sits on each animated model and holds, per animation clip name, the cross-fade-in time, the
+ * base playback speed and the layer, which it gives the model's Animation state when it wakes, so
+ * that one-shot clips play above the movement clips. Callers find it with GetComponentInChildren
+ * and ask by clip name; a clip that is not listed gets the defaults. The base speed is stored here
+ * rather than read back from the AnimationState, because callers scale the state's speed by
+ * bonuses on top of it.
  */
 using UnityEngine;
 
@@ -13,11 +15,18 @@ public class AnimationProperties : MonoBehaviour {
         public string name = "";
         public float fadeInTime = 0.3f;
         public float baseSpeed = 1.0f;
+        public int layer;
     }
 
     public float defaultFadeInTime = 0.3f;
     public float defaultBaseSpeed = 1.0f;
     public ClipProperties[] clips = new ClipProperties[0];
+
+    void Awake() {
+        foreach (ClipProperties c in clips) {
+            animation[c.name].layer = c.layer;
+        }
+    }
 
     ClipProperties Find(string clip) {
         foreach (ClipProperties c in clips) {

@@ -139,6 +139,8 @@ static class Levels
             Animation anim = Animated(model, "Run", "Stand Still", "jump up", "jump down", "float", "Death", "hit", "slip left", "strike", "plasma", "plasma upper", "gameover", "mission_end", "gethit1", "gethit2");
             foreach (string loop in new[] { "Run", "Stand Still", "float", "strike", "plasma", "plasma upper" }) anim[loop].wrapMode = WrapMode.Loop;
             anim["mission_end"].wrapMode = WrapMode.ClampForever;
+            // The construct clips play above run and stand.
+            model.GetComponent<AnimationProperties>().clips = new[] { "strike", "plasma", "plasma upper" }.Select(c => new AnimationProperties.ClipProperties { name = c, layer = 1 }).ToArray();
             hero.AddComponent<CharacterStats>();
             LanveTixControllerJnD control = hero.AddComponent<LanveTixControllerJnD>();
             control.enableNavMeshCollision = true;

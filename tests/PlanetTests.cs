@@ -1,4 +1,5 @@
 // Jobs 10 to 12: planet movement and camera, constructs and items, enemy AI.
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -232,7 +233,8 @@ public class PlanetConstructTests
 
 public class EnemyAITests
 {
-    internal static GameObject Spider(Vector3 at)
+    /// <summary>A spider; its hostile state is a melee fight unless the caller gives another.</summary>
+    internal static GameObject Spider(Vector3 at, System.Action<GameObject> hostile = null)
     {
         GameObject spider = new GameObject("Spider") { tag = "Enemy" };
         spider.transform.position = at;
@@ -251,7 +253,8 @@ public class EnemyAITests
         status.health = status.maxHealth = 30;
         spider.AddComponent<AIAsleep>();
         spider.AddComponent<AIIdle>();
-        spider.AddComponent<AIHostileMeleeCombat>().meleeRange = 2;
+        if (hostile == null) spider.AddComponent<AIHostileMeleeCombat>().meleeRange = 2;
+        else hostile(spider);
         spider.AddComponent<AIDead>().experience = CharacterStats.ExperienceType.KillSpider;
         spider.AddComponent<AILeash>();
         spider.AddComponent<HitFlash>().flashMaterial = new Material("Flash");
@@ -273,17 +276,8 @@ public class EnemyAITests
     {
         Host.Reset();
         GameSettings.Reset();
-        GameObject hero = null, spider = null;
-        Engine.Compose(() =>
-        {
-            NavigationMesh mesh;
-            hero = Levels.Planet(out mesh);
-            new GameObject("Range System").AddComponent<RangeSystem>();
-            new GameObject("Visibility System").AddComponent<VisibilitySystem>();
-            PlayerEyesAndRange eyes = hero.AddComponent<PlayerEyesAndRange>();
-            eyes.rootObject = hero;
-            spider = Spider(new Vector3(0, 0, 70));
-        });
+        GameObject spider;
+        GameObject hero = Level(() => Spider(new Vector3(0, 0, 70)), out spider);
         Engine.Run(10);
         AIObject ai = spider.GetComponent<AIObject>();
         Assert.Equal(AIState.asleep, ai.state);
@@ -318,6 +312,112 @@ public class EnemyAITests
         spider.SendMessage("HitByBullet", shot);
         Assert.True(Engine.RunUntil(() => spider == null, 300));
         Assert.Equal(xp + stats.killSpiderExperience * GameSettings.GetExperienceModifier(), stats.experience, 3);
+        Host.NoExceptions();
+    }
+
+    /// <summary>A planet level with the systems that wake and see enemies, and one enemy the caller makes.</summary>
+    static GameObject Level(System.Func<GameObject> enemy, out GameObject made)
+    {
+        GameObject hero = null, e = null;
+        Engine.Compose(() =>
+        {
+            NavigationMesh mesh;
+            hero = Levels.Planet(out mesh);
+            new GameObject("Range System").AddComponent<RangeSystem>();
+            new GameObject("Visibility System").AddComponent<VisibilitySystem>();
+            hero.AddComponent<PlayerEyesAndRange>().rootObject = hero;
+            e = enemy();
+        });
+        made = e;
+        return hero;
+    }
+
+    /// <summary>One-shot clips on the layer above the movement clips, held at their end until faded
+    /// out, as the level's models set them.</summary>
+    static void OneShots(GameObject model, params string[] clips)
+    {
+        model.GetComponent<AnimationProperties>().clips = clips.Select(c => new AnimationProperties.ClipProperties { name = c, layer = 1 }).ToArray();
+        foreach (string c in clips) model.animation[c].wrapMode = WrapMode.ClampForever;
+    }
+
+    [Fact]
+    public void ARangedEnemyShootsTheHeroFromItsRange()
+    {
+        Host.Reset();
+        GameObject spitter;
+        GameObject hero = Level(() => Spider(new Vector3(0, 0, 20), s =>
+        {
+            AIHostileRangedCombat fight = s.AddComponent<AIHostileRangedCombat>();
+            fight.shootRange = 12;
+            fight.fadeAnimation = true;
+            OneShots(s, "attack");
+            PlanetSpiderShot gun = s.AddComponent<PlanetSpiderShot>();
+            gun.shotSource = new GameObject("Mouth").transform;
+            gun.shotSource.parent = s.transform;
+            gun.shotSource.localPosition = Vector3.up;
+            gun.power = 60;
+            gun.shotPrefab = Levels.Prefab("Spit", go =>
+            {
+                go.AddComponent<Rigidbody>().useGravity = false;
+                go.AddComponent<SphereCollider>().radius = 0.3f;
+                go.AddComponent<BulletControl>().render = go.AddComponent<MeshRenderer>();
+            });
+        }), out spitter);
+        CharacterStats stats = hero.GetComponent<CharacterStats>();
+        Assert.True(Engine.RunUntil(() => stats.energy < stats.maxEnergy, 600));
+        Assert.InRange(Vector3.Distance(spitter.transform.position, hero.transform.position), 6, 13);
+        Host.NoExceptions();
+    }
+
+    [Fact]
+    public void AMeleeAndFleeEnemyFleesAfterItsHits()
+    {
+        Host.Reset();
+        GameObject spider;
+        GameObject hero = Level(() => Spider(new Vector3(0, 0, 20), s =>
+        {
+            AIHostileMeleeAndFleeCombat fight = s.AddComponent<AIHostileMeleeAndFleeCombat>();
+            fight.meleeRange = 2;
+            fight.attackTime = 2;
+            fight.fadeAnimation = true;
+            OneShots(s, "attack");
+        }), out spider);
+        MeleeWeapon claw = spider.GetComponentInChildren<MeleeWeapon>();
+        Assert.True(Engine.RunUntil(() => claw.lethal, 300));
+        Assert.True(Engine.RunUntil(() => Vector3.Distance(spider.transform.position, hero.transform.position) > 8, 600));
+        Assert.False(claw.lethal);
+        Host.NoExceptions();
+    }
+
+    [Fact]
+    public void TheWormholeWaspComesOutAndStings()
+    {
+        Host.Reset();
+        GameObject wasp;
+        GameObject hero = Level(() => Spider(new Vector3(0, 0, 20), s =>
+        {
+            AIWormholeWaspHostile hostile = s.AddComponent<AIWormholeWaspHostile>();
+            Transform hole = new GameObject("Wormhole").transform;
+            hole.parent = s.transform;
+            hole.gameObject.AddComponent<MeshRenderer>();
+            hostile.wormHole = hole;
+            hostile.wasp = new GameObject("Body").transform;
+            hostile.wasp.parent = s.transform;
+            foreach (string c in new[] { "shoot", "fly", "sting" }) s.animation.AddClip(new AnimationClip(c, 1), c);
+            OneShots(s, "shoot", "sting");
+            s.animation["fly"].wrapMode = WrapMode.Loop;
+        }), out wasp);
+        MeleeWeapon sting = wasp.GetComponentInChildren<MeleeWeapon>();
+        Assert.True(Engine.RunUntil(() => sting.lethal, 900));
+        Assert.InRange(Vector3.Distance(wasp.transform.position, hero.transform.position + Vector3.up), 0, 1.5f);
+        // The sting hurts the hero it meets while it stings.
+        CharacterStats stats = hero.GetComponent<CharacterStats>();
+        Vector3 at = hero.transform.position;
+        hero.transform.position += Vector3.right * 10;
+        Engine.Step();
+        hero.transform.position = at;
+        Engine.Step();
+        Assert.True(stats.energy < stats.maxEnergy);
         Host.NoExceptions();
     }
 }
