@@ -41,12 +41,7 @@ public class BossTests
             boss.shield.transform.parent = d.transform;
             DesperoShot gun = d.AddComponent<DesperoShot>();
             gun.shotSource = d.transform;
-            gun.shotPrefab = Levels.Prefab("Blast", go =>
-            {
-                go.AddComponent<Rigidbody>().useGravity = false;
-                go.AddComponent<SphereCollider>().radius = 0.3f;
-                go.AddComponent<BulletControl>().render = go.AddComponent<MeshRenderer>();
-            });
+            gun.shotPrefab = Levels.Shot("Blast", 0.3f);
 
             overview = new GameObject("Overview").AddComponent<LockpickCameraPan>();
             overview.pos = new Vector3(0, 30, 40);

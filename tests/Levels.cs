@@ -46,6 +46,17 @@ static class Levels
         return Engine.Asset(() => { GameObject go = new GameObject(name); build(go); return go; });
     }
 
+    /// <summary>A bullet prefab: a ball that flies without gravity.</summary>
+    public static GameObject Shot(string name, float radius)
+    {
+        return Prefab(name, go =>
+        {
+            go.AddComponent<Rigidbody>().useGravity = false;
+            go.AddComponent<SphereCollider>().radius = radius;
+            go.AddComponent<BulletControl>().render = go.AddComponent<MeshRenderer>();
+        });
+    }
+
     /// <summary>A space level's closed flight path: a circle of the given radius round the origin.</summary>
     public static CurveObject Path(float radius, int points)
     {
@@ -117,12 +128,7 @@ static class Levels
             constructNameKey = key, _experienceCost = cost, level = level, icon = new Texture2D(32, 32) { name = key },
             addForce = true, cooldownSize = 1, cooldownGain = 0.4f, cooldownDuration = 2, soundName = "",
             animationDefinitions = new[] { new AnimationDefinition { name = animation, partialVersion = animation == "plasma" ? "plasma upper" : "", projectileLaunchFraction = 0.5f } },
-            projectilePrefab = Prefab(key + " Shot", go =>
-            {
-                go.AddComponent<Rigidbody>().useGravity = false;
-                go.AddComponent<SphereCollider>().radius = 0.3f;
-                go.AddComponent<BulletControl>().render = go.AddComponent<MeshRenderer>();
-            }),
+            projectilePrefab = Shot(key + " Shot", 0.3f),
         };
     }
 

@@ -356,12 +356,7 @@ public class EnemyAITests
             gun.shotSource.parent = s.transform;
             gun.shotSource.localPosition = Vector3.up;
             gun.power = 60;
-            gun.shotPrefab = Levels.Prefab("Spit", go =>
-            {
-                go.AddComponent<Rigidbody>().useGravity = false;
-                go.AddComponent<SphereCollider>().radius = 0.3f;
-                go.AddComponent<BulletControl>().render = go.AddComponent<MeshRenderer>();
-            });
+            gun.shotPrefab = Levels.Shot("Spit", 0.3f);
         }), out spitter);
         CharacterStats stats = hero.GetComponent<CharacterStats>();
         Assert.True(Engine.RunUntil(() => stats.energy < stats.maxEnergy, 600));

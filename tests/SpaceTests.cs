@@ -152,12 +152,7 @@ public class SpaceTests
             head.transform.localPosition = Vector3.up;
             LanveTixShotSpace gun = hero.AddComponent<LanveTixShotSpace>();
             gun.shotSource = head.transform;
-            gun.shotPrefab = Levels.Prefab("Shot", go =>
-            {
-                go.AddComponent<Rigidbody>().useGravity = false;
-                go.AddComponent<SphereCollider>().radius = 0.5f;
-                go.AddComponent<BulletControl>().render = go.AddComponent<MeshRenderer>();
-            });
+            gun.shotPrefab = Levels.Shot("Shot", 0.5f);
         });
         rig.followSpeed = 2;
         Engine.Run(2);
