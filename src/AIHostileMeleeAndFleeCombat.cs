@@ -76,7 +76,8 @@ public class AIHostileMeleeAndFleeCombat : MonoBehaviour, AIStateScript
 	
 	IEnumerator OnExitHitModeSubtle()
 	{
-		interruptDone = false;
+		// Without an animation no Hitting runs to report the interrupt done.
+		interruptDone = ai.anim == null;
 		interrupt = true;
 		
 		while(!interruptDone)

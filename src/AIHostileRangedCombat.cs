@@ -14,6 +14,9 @@ public class AIHostileRangedCombat : MonoBehaviour, AIStateScript
 	
 	float					combatRange;
 
+	// The attack clips given the Fire event in this level; several enemy types may have clips of their own.
+	static System.Collections.Generic.List<AnimationClip> firingClips = new System.Collections.Generic.List<AnimationClip>();
+
 
 	public AIState implementsState
 	{
@@ -27,8 +30,13 @@ public class AIHostileRangedCombat : MonoBehaviour, AIStateScript
 	
 	void Start ()
 	{
-		if (ai.anim != null && Execute.OncePerLevel("AddFireEvent"))
+		if (Execute.OncePerLevel("AddFireEvent"))
 		{
+			firingClips.Clear();
+		}
+		if (ai.anim != null && !firingClips.Contains(ai.anim[AnimationNames.attack].clip))
+		{
+			firingClips.Add(ai.anim[AnimationNames.attack].clip);
 			AnimationEvent eventFire = new AnimationEvent();
 			eventFire.functionName = "Fire";
 			eventFire.time = fireEvent * ai.anim[AnimationNames.attack].length;

@@ -177,7 +177,7 @@ public class AIMovement : MonoBehaviour {
 		v /= dist;
 		
 		if(repulse) {
-			Range(v, dist);
+			Range(-v, dist);
 		}
 
 		return (dist < desiredDistance);

@@ -133,9 +133,12 @@ public class AIObject : RangeBase, Targeter {
 
 		// Coroutines are stopped first so no pending BackToHostile switch can pull an AI out of
 		// the leash state.
+		// The flag is set first so that the switches below are let through.
+		forceLeashed = leash;
 		AIObject[] found = (AIObject[])GameObject.FindObjectsOfType(typeof(AIObject));
 		foreach(var a in found) {
 			a.StopAllCoroutines();
+			a.checkingHostile = false;
 			if(leash) {
 				a.AttemptStateSwitch(AIState.leash);
 			}
@@ -143,8 +146,6 @@ public class AIObject : RangeBase, Targeter {
 				a.AttemptStateSwitch(AIState.idle);
 			}
 		}
-
-		forceLeashed = leash;
 	}
 
 	private bool dead;

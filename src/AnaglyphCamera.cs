@@ -179,6 +179,15 @@ public class AnaglyphCamera : MonoBehaviour {
 		StartCoroutine(DoEnable());
 	}
 
+	void OnDestroy () {
+		// The eye textures and the material were made in Initialize and belong to this camera.
+		if (initialized) {
+			Destroy(leftEyeRT);
+			Destroy(rightEyeRT);
+			Destroy(anaglyphMat);
+		}
+	}
+
 	void OnDisable () {
 		if (!running)
 			return;

@@ -50,6 +50,7 @@ public class BulletControl : BulletBase {
 
             if (length < 1) {
                 CollideWith(target.transform);
+                return;
             }
 
             rigidbody.AddForce(pointAt.normalized * force);

@@ -30,12 +30,12 @@ public class Connectable : MonoBehaviour {
                 sideways = -sideways;
             }
 
-            rotation = Quaternion.FromToRotation(forward, sideways) * Quaternion.FromToRotation(sideways, backward);
+            rotation = Quaternion.FromToRotation(sideways, backward) * Quaternion.FromToRotation(forward, sideways);
         } else {
             rotation = Quaternion.FromToRotation(forward, backward);
         }
 
-        transform.rotation = transform.rotation * rotation;
+        transform.rotation = rotation * transform.rotation;
 
 		// a's position is read after the rotation, so the translation uses where the connector
 		// ends up once turned.

@@ -264,7 +264,7 @@ public class ConstructMenu : SafespotPage
                         PlaySound(InterfaceSounds.Sound.MoveFocus);
 					button = Button.No;
                 }
-                else if (Input.GetAxis("Horizontal") > 0f && currentPage < numPages)
+                else if (Input.GetAxis("Horizontal") > 0f && currentPage < numPages - 1)
 				{
 					SetPage(currentPage + 1, true);
 					PlaySound(InterfaceSounds.Sound.Click);
@@ -391,7 +391,8 @@ public class ConstructMenu : SafespotPage
 				else
 				{
 					SafespotMenu.Instance.SetGUITint(Color.white * .5f);
-					DrawIconInRect(Master2D.Rectangle("CONSTRUCTS_TABLE", 0, i), construct.icon, 0.8f);
+					if (construct.icon)
+						DrawIconInRect(Master2D.Rectangle("CONSTRUCTS_TABLE", 0, i), construct.icon, 0.8f);
 					GUI.color = Color.white;
 					Rect bottomStamp = Master2D.Rectangle("CONSTRUCTS_TABLE", 2, i);
 					DrawIconInRect(bottomStamp, unavailableIcon, 0.9f);

@@ -53,6 +53,7 @@ public class CrusherPush : MonoBehaviour
 			other.transform.parent = null;
 		}
 		
-		pushees.Clear();
+		// Those still inside are pushed again by the next crush; destroyed ones are dropped.
+		pushees.RemoveAll(c => !c);
 	}
 }

@@ -142,6 +142,7 @@ public class CurveObject: MonoBehaviour {
 
     public void OnClear() {
         privatePoints = new PointHandle[] {};
+        dirty = true;
     }
 
     public void Reverse() {

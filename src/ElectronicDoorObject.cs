@@ -123,12 +123,12 @@ public class ElectronicDoorObject : ActivatedObject
 		rightDoor.transform.localPosition = new Vector3(-target,rightDoor.transform.localPosition.y,rightDoor.transform.localPosition.z);
 		
 		// Do doorhit sound if closing or revealing new area
-		if(snd_door_shut != null)
+		if(!opening && snd_door_shut != null)
 			snd_door_shut.PlayOnce(gameObject);
 		if(snd_opening != null)
 			// stop opening door noise
 			snd_opening.desiredVolume = 0;
-		if(snd_areaRevealed != null)
+		if(opening && snd_areaRevealed != null)
 			snd_areaRevealed.PlayOnce();
 	}
 	

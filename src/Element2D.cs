@@ -414,7 +414,9 @@ public class Element2D : MonoBehaviour
     private void DoRendering()
     {
         DrawContent();
+        Color color = GUI.color;
         DrawBorder();
+        GUI.color = color;
     }
 
     private void UpdateScaling()

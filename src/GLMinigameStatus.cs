@@ -60,6 +60,8 @@ public class GLMinigameStatus : InterfaceElement
 
     void SetStatus(StatusType value)
     {
+        // The same status again lets its running fade go on.
+        if (value == status) return;
         StopAllCoroutines();
         StartCoroutine(ChangeContent(value));
     }

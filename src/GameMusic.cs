@@ -61,6 +61,8 @@ public class GameMusic : MonoBehaviour
             clips[currentT].desiredVolume = Mathf.Lerp(currentTsrcVol, 0.0f, timer.progress);
             yield return null;
         }
-        tracks[currentT].Stop();
+        // A track that was switched back to meanwhile plays on.
+        if (currentT != currentTune)
+            tracks[currentT].Stop();
     }
 }

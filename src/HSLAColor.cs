@@ -57,6 +57,9 @@ public struct HSLAColor
 				h = 0.5f;
 			}
 			h /= 6f;
+			if (h < 0f) {
+				h += 1f;
+			}
 		}
 		a = c.a;
 	}

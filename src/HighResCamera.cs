@@ -31,11 +31,11 @@ public class HighResCamera : MonoBehaviour
         if(_pix != null){
             Object.DestroyImmediate(_pix);
         }
-        // Each count doubles until a tile fits within the screen plus 6 pixels, e.g. width 4096 on
-        // a 1000-pixel screen gives 2048, then 1024, then 512 (wCount 8, w 512).
+        // Each count doubles until a tile and its border on both sides fit on the screen, e.g.
+        // width 4096 on a 1000-pixel screen gives 2048, then 1024, then 512 (wCount 8, w 512).
         wCount = hCount = 1;
-        while(width / wCount > Screen.width + 6) wCount *= 2;
-        while(height / hCount > Screen.height + 6) hCount *= 2;
+        while(width / wCount > Screen.width - 2 * borderSize) wCount *= 2;
+        while(height / hCount > Screen.height - 2 * borderSize) hCount *= 2;
         w = width / wCount;
         h = height / hCount;
         _pix = new Texture2D (width, height, TextureFormat.RGB24, false);
@@ -117,10 +117,7 @@ public class HighResCamera : MonoBehaviour
 
         float widthFraction = 1f / wCount;
         float heightFraction = 1f / hCount;
-        // The camera viewport is placed 2 pixels lower than the rectangle that ReadPixels reads.
-        tileRect.y-=2;
         camera.pixelRect = tileRect;
-        tileRect.y+=2;
         for(int i=0; i<wCount; i++) {
             for(int j=0;j<hCount;j++) {
                 // j counts up from the bottom in both the projection and the ReadPixels

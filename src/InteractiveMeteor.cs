@@ -26,6 +26,7 @@ public class InteractiveMeteor : MonoBehaviour
         {
             trans = transform;
             start = transform.position;
+            rot = transform.rotation;
             axis = Random.onUnitSphere;
             initialized = true;
             var _asteroid = AstroidFactory.GetRandomAstroid(transform.position, transform.rotation);

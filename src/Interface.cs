@@ -93,8 +93,8 @@ public class Interface : MonoBehaviour
         disabled = true;
     }
     
-    protected static int resW = 0;
-    protected static int resH = 0;
+    protected int resW = 0;
+    protected int resH = 0;
     
     protected Translator[] translators;        // A list of translators associated with this interface
     protected int currentTranslator;           // The current translator
@@ -380,7 +380,7 @@ public class Interface : MonoBehaviour
         }
     }
     
-    public static bool ResolutionChanged {
+    public bool ResolutionChanged {
         get {return UnityEngine.Screen.width != resW || UnityEngine.Screen.height != resH;}
     }
     private void OnResolutionChanged() {

@@ -95,6 +95,9 @@ public class InterfaceElement : MonoBehaviour {
 			focusFade++;
 			if (immediate) {
 				focusAlpha = focused ? 1 : 0;
+				if (autoElement != null) {
+					autoElement.focusHighlightAlpha = focusAlpha;
+				}
 			} else {
 				StartCoroutine (LerpFocusAlpha(focused ? 1 : 0, iface.interfaceFocusHighlightFadeTime));
 			}

@@ -33,7 +33,7 @@ public class InterfaceSceneLoadButton : InterfaceElement {
 			return;
 		}
 		
-		if (this.Enabled && Input.GetMouseButtonDown(0) && element.rect.Contains(Event.current.mousePosition)) {
+		if (this.Enabled && Event.current.type == EventType.mouseDown && Event.current.button == 0 && element.rect.Contains(Event.current.mousePosition)) {
 			iface.sounds.Play(clickSound);
 			this.DoAction();
 		}

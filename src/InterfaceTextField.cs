@@ -8,7 +8,7 @@ public class InterfaceTextField : InterfaceElement {
 
 	protected bool doneFocus;
 	protected string code = string.Empty;
-	protected string controlName = "Input" + Time.time;
+	protected string controlName;
 
 	protected InterfaceKeyGrid keyGrid;
 
@@ -20,6 +20,7 @@ public class InterfaceTextField : InterfaceElement {
 
 	public override void Start () {
 		base.Start();
+		controlName = "Input" + Time.time;
 		keyGrid = Utils.GetComponentInParents<InterfaceKeyGrid>(transform);
 	}
 

@@ -132,7 +132,7 @@ public class LanveTixController : NavigatorBase
                 moveVector = navigationMesh.ClampMoveVector(this, moveVector);
 
             Vector3 realMove = ClampMoveVectorWithCollision(moveVector, 
-                                                            Vector3.up * upwardSpeed, 
+                                                            Vector3.up * upwardSpeed * Time.deltaTime, 
                                                             out flags);
 
             // Try sliding by projecting vector of v on wall
@@ -143,7 +143,7 @@ public class LanveTixController : NavigatorBase
         }
         else
         {
-            flags = controller.Move(moveVector + Vector3.up * upwardSpeed);
+            flags = controller.Move(moveVector + Vector3.up * upwardSpeed * Time.deltaTime);
         }
 
         // With no input, the character keeps its current facing, and a zero vector is never

@@ -89,7 +89,7 @@ public class LanveTixControllerAlternative : NavigatorBase
                 moveVector = navigationMesh.ClampMoveVector(this, moveVector);
             }
 
-            Vector3 clampedMoveVector = ClampMoveVectorWithCollision(moveVector, Vector3.up * upwardSpeed, out collisionFlags);
+            Vector3 clampedMoveVector = ClampMoveVectorWithCollision(moveVector, Vector3.up * upwardSpeed * Time.deltaTime, out collisionFlags);
 
             if (Vector3.Project(clampedMoveVector, moveVector) != clampedMoveVector)
             {
@@ -98,7 +98,7 @@ public class LanveTixControllerAlternative : NavigatorBase
         }
         else
         {
-            collisionFlags = controller.Move(moveVector + Vector3.up * upwardSpeed);
+            collisionFlags = controller.Move(moveVector + Vector3.up * upwardSpeed * Time.deltaTime);
         }
 
         grounded = (collisionFlags & CollisionFlags.CollidedBelow) != 0;

@@ -248,6 +248,6 @@ public class LanveTixFollowCameraJnD: CameraScript
 		a = Mathf.Repeat(a, 360);
 		b = Mathf.Repeat(b, 360);
 
-		return Mathf.Abs(b - a);
+		return Mathf.Abs(Mathf.DeltaAngle(a, b));
 	}
 }

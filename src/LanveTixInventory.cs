@@ -272,7 +272,7 @@ public class LanveTixInventory : MonoBehaviour {
 		t = new Timer(shieldFlashDuration / 3f);
 		while (t && !interrupt) {
 
-			shieldGraphic.material.color = Color.Lerp(shieldHitColor, Color.clear, t.progress);
+			shieldGraphic.material.color = Color.Lerp(shieldHitColor, srcC, t.progress);
 			shieldGraphic.material.SetFloat("_FresnelPower", Mathf.Lerp(shieldHitFresnelPower, fresnelPower, t.progress));
 			yield return null;
 		}

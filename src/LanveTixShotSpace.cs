@@ -168,9 +168,9 @@ public class LanveTixShotSpace : MonoBehaviour {
 
 		Vector3 diff = targetPosition - sourcePosition;
 
-		float a = (targetSpeed - (sourceSpeed * sourceSpeed));
-		float b = 2 * Vector3.Dot(targetDirection, diff);
-		float c = diff.magnitude;
+		float a = (targetSpeed * targetSpeed - (sourceSpeed * sourceSpeed));
+		float b = 2 * targetSpeed * Vector3.Dot(targetDirection, diff);
+		float c = diff.sqrMagnitude;
 
 		float disc = (b * b - (4 * a * c));
 
@@ -183,7 +183,7 @@ public class LanveTixShotSpace : MonoBehaviour {
 		float t1 = (-b + root) / (2 * a);
 		float t2 = (-b - root) / (2 * a);
 
-		if (t1 > 0 && t1 < t2) {
+		if (t1 > 0 && (t1 < t2 || t2 <= 0)) {
 			sourceDirection = targetPosition + (targetDirection * targetSpeed * t1);
 		}
 		else if (t2 > 0) {

@@ -201,7 +201,7 @@ public class LaserFenceGenerator : ActivatedObject
 				AnimatePoints(m);
 			
 			m.ren.material.mainTextureOffset = new Vector2(curOffset, 0);
-			curOffset += laserSpeed * Time.deltaTime;
 		}
+		curOffset += laserSpeed * Time.deltaTime;
 	}
 }

@@ -246,20 +246,22 @@ public class ManagedClip: EnableCallbacks, ManagedAudioSet {
 	System.Collections.IEnumerator CleanupAfterPlay(AudioSource src) {
 		// Polls once per frame while the source plays; CleanUp then removes it from the lists and
 		// destroys only the AudioSource component, leaving the object it was added to.
-		while(!src || src.isPlaying) {
+		while(src && src.isPlaying) {
 			yield return null;
 		}
 		CleanUp(src);
 	}
 	
 	System.Collections.IEnumerator CleanupObjectAfterPlay(AudioSource src) {
-		while(!src || src.isPlaying) {
+		while(src && src.isPlaying) {
 			yield return null;
 		}
 		// The temporary object made by the Vector3 overload is destroyed as well, after CleanUp
 		// has removed the source from the lists.
 		CleanUp(src);
-		Object.Destroy(src.gameObject);
+		if (src) {
+			Object.Destroy(src.gameObject);
+		}
 	}
 	
 	// Interface

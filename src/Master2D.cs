@@ -32,9 +32,9 @@ public class Master2D : MonoBehaviour {
 	Master2D backupMaster2D;
 
 	[HideInInspector]
-	public int currentWidth = Screen.width;
+	public int currentWidth;
 	[HideInInspector]
-	public int currentHeight = Screen.height;
+	public int currentHeight;
 	                          
 	ElementSorter elementSorter = new ElementSorter();
 
@@ -47,7 +47,8 @@ public class Master2D : MonoBehaviour {
 			if (Application.isPlaying == true) {
 				throw new System.Exception("getMasterInEditor requires editor mode!");
 			} else {
-				Master2D tempMaster = GameObject.FindWithTag("Master2D").GetComponent<Master2D>();
+				GameObject tagged = GameObject.FindWithTag("Master2D");
+				Master2D tempMaster = tagged == null ? null : tagged.GetComponent<Master2D>();
 				if (tempMaster == null) {
 					throw new System.Exception("A Master2D object is required to use Element2D objects!");
 				} else {
@@ -106,6 +107,8 @@ public class Master2D : MonoBehaviour {
 	/// issued when it finds same names.
 	/// </summary>
 	void Awake() {
+		currentWidth = Screen.width;
+		currentHeight = Screen.height;
 		
 		if (instance) {
 			backupMaster2D = instance;
@@ -443,15 +446,18 @@ public class Master2D : MonoBehaviour {
 	/// You manually specify a rect to draw the button. This is different to other drop shadow button methods of Master2D. No need to call ApplyGUIMatrix.
 	/// Style is the GUIStyle to draw your button with. dropColor is the drop shadow color and offset is how much it lags behind, text is the button text.
 	/// </summary>
+	static Texture2D flipbackTexture;
 	public static bool DropShadowButton(string identifier, Rect rect, string text, GUIStyle style, Color dropColor, Vector2 offset, bool disabled) {
 
 		Element2D el = Master2D.GetElement2D(identifier);
 
 		GUIStyle buttonStyle = new GUIStyle(style);
 		GUIStyle shadowStyle;
-		Texture2D flipbackTexture = new Texture2D(1,1);
-		flipbackTexture.SetPixels(0,0,1,1,new Color[]{new Color(0f,0f,0f,0f)});
-		flipbackTexture.Apply();
+		if (flipbackTexture == null) {
+			flipbackTexture = new Texture2D(1,1);
+			flipbackTexture.SetPixels(0,0,1,1,new Color[]{new Color(0f,0f,0f,0f)});
+			flipbackTexture.Apply();
+		}
 		buttonStyle.normal.background = buttonStyle.hover.background = buttonStyle.active.background = flipbackTexture;
 		// Style handling, we want to simulate the disabled state if the Button is disabled.
 		if (disabled == true) {

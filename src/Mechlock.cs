@@ -71,7 +71,7 @@ public class Mechlock : MonoBehaviour {
         Timer tr = new Timer(alarmsSoundingLightFrequency * 0.25f);
         while (tr) {
             for (int i = 0; i < numLocks; i++) {
-                locks[i].pointLight.color = Color.Lerp(lc[i], c1, Mathf.Sin(tr.progress));
+                locks[i].pointLight.color = Color.Lerp(lc[i], c1, Mathf.Sin(tr.progress * Mathf.PI * 0.5f));
             }
             yield return null;
         }
@@ -87,7 +87,7 @@ public class Mechlock : MonoBehaviour {
     }
     
     public void HitLock(int i) {
-        if (i < 0 || i >= numLocks) {
+        if (i < 0 || i >= numLocks || state != State.Playing) {
             return;
         }
         

@@ -54,7 +54,7 @@ public class MessageCenter : MonoBehaviour {
     }
 
     public static void Unsubscribe(string type, Component c) {
-        ((ArrayList)instance.hash[type]).Remove(c);
+        GetList(type).Remove(c);
     }
 
     /// <summary>
@@ -73,8 +73,9 @@ public class MessageCenter : MonoBehaviour {
 
         // SendMessage already reaches every component on a GameObject, so each GameObject gets the
         // message once even if several of its components subscribed. Destroyed components compare
-        // equal to null and are skipped, but they stay in the list.
-        foreach (Component go in GetList(message)) {
+        // equal to null and are skipped, but they stay in the list. A copy is walked, so receivers
+        // may subscribe or unsubscribe while they handle the message.
+        foreach (Component go in GetList(message).ToArray()) {
             if (go != null && !_temp.Contains(go.gameObject)) {
                 go.gameObject.SendMessage(message, param);
                 _temp.Add(go.gameObject);

@@ -38,6 +38,7 @@ public class MissionStateSetGUIText : MissionState
 	public override void OnDeactivate ()
 	{
 
+		StopCoroutine("Wait");
 		hud.FadeIntroText(false);
 
 	}

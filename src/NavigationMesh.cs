@@ -253,7 +253,9 @@ public class NavigationMesh : MonoBehaviour {
                 }
             }
         }
+    }
 
+    void OnEnable() {
         Subscribe(this);
     }
 
@@ -336,7 +338,7 @@ public class NavigationMesh : MonoBehaviour {
         foreach (var p in polygons) {
             float d = Vector3.Distance(
 				p.playerPosition, n.position);
-            if (d < minDist) {
+            if (p.used && d < minDist) {
                 closest = p;
                 minDist = d;
             }

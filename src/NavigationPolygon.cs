@@ -49,7 +49,7 @@ public class NavigationPolygon : AStarNode
     public Vector3 editorPosition {
         //Average all edge positions
         get {
-            if (GetEdge (0) == null) {
+            if (privateEdges.Count == 0 || GetEdge (0) == null) {
                 return Vector3.zero;
             }
             
@@ -434,7 +434,7 @@ public class NavigationPolygon : AStarNode
             float i_t = InverseLineIntersect2D (e1, e2, p1, p2);
             if ( t >= 0 && t <= 1 && i_t >= 0 && i_t <= 1 )
             {
-                point = l.origin + (l.destination - l.origin) * t;
+                point = l.origin + (l.destination - l.origin) * i_t;
                 return true;
             }
         }

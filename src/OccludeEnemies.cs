@@ -1,5 +1,5 @@
 /*
- * Every two seconds, turns off all renderers of each "Enemy"-tagged object that is at least
+ * Every updateAfterSeconds (two by default), turns off all renderers of each "Enemy"-tagged object that is at least
  * hideFromDistance from the "Player", and turns them back on once it is closer. Enemies and their
  * renderers are collected once in Awake, so objects tagged later are not handled, and destroyed
  * enemies are skipped.
@@ -32,7 +32,7 @@ public class OccludeEnemies : MonoBehaviour {
 	public float hideFromDistance = 30.0f;
 	
 	IEnumerator TimeOcclusion () {
-		yield return new WaitForSeconds(2.0f);
+		yield return new WaitForSeconds(updateAfterSeconds);
 		if (occlude)
 			Occlude();
 		// The coroutine starts a fresh copy of itself after each pass, which keeps the check

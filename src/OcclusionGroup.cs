@@ -59,11 +59,12 @@ public class OcclusionGroup : MonoBehaviour{
 			// The player is taken into the group's local space because center and size are local,
 			// as the gizmo's localToWorldMatrix shows.
 			Vector3 pos = g.cachedTransform.InverseTransformPoint(player.position);
-			// Skipping the current group avoids re-switching every poll; the first other group
-			// that holds the player wins.
-			if (g.bounds.Contains(pos) && current != g)
+			// The first group that holds the player wins; when that is the current group nothing is
+			// switched, so a player where two groups overlap stays in one.
+			if (g.bounds.Contains(pos))
 			{
-				SwitchTo(g);
+				if (current != g)
+					SwitchTo(g);
 				break;								
 			}
 		}

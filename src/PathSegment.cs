@@ -161,10 +161,11 @@ public class PathSegment : MonoBehaviour
 
     void OnDrawGizmosSelected()
     {
-        if(contains != null)
+        // The list itself is read, so that drawing in the editor does not initialize the segment.
+        if(_contains != null)
         {
             Gizmos.color = new Color(1f, 1f, 0f, 0.5f);
-            foreach(var c in contains)
+            foreach(var c in _contains)
             {
                 Gizmos.DrawSphere(c.position, c.radius);
             }

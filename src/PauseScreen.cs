@@ -62,12 +62,14 @@ public class PauseScreen : MonoBehaviour {
 		if (to) {
 			show = true;
 			Time.timeScale = 0f;
-			colorCorrectionEffect.textureRamp = pauseRamp;
+			if (colorCorrectionEffect != null)
+				colorCorrectionEffect.textureRamp = pauseRamp;
 		}
 		else {
 			show = false;
 			Time.timeScale = normalScale;
-			colorCorrectionEffect.textureRamp = normalRamp;
+			if (colorCorrectionEffect != null)
+				colorCorrectionEffect.textureRamp = normalRamp;
 		}
 	}
 

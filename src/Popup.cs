@@ -99,8 +99,11 @@ public class Popup : MonoBehaviour {
 		GUI.color = Color.white;
 	}
 
-	void Start() {
+	void Awake() {
 		visible = false;
+	}
+
+	void Start() {
 		Interface iface = (Interface)FindObjectOfType(typeof(Interface));
 		if (iface != null) {
 			styles = iface.styles;

@@ -145,7 +145,7 @@ public class Radius : MonoBehaviour
 	float GetDist (float a, float b)
 	{
 		float simple = a - b;
-		float loop = a - player.curve.curve.length - b;
+		float loop = a + player.curve.curve.length - b;
 		return Mathf.Abs (loop) < Mathf.Abs (simple) ? loop : simple;
 	}
 

@@ -7,6 +7,6 @@ public class RandomForce : MonoBehaviour
 	void Awake ()
 	{
 		Vector3 direction = Random.onUnitSphere;
-		rigidbody.AddForceAtPosition (direction * force, Random.onUnitSphere);
+		rigidbody.AddForceAtPosition (direction * force, transform.position + Random.onUnitSphere);
 	}
 }

@@ -14,7 +14,7 @@ public class RingShine : MonoBehaviour {
 
 	IEnumerator ScaleTo(float from, float to, float time) {
 
-		Timer timer = new Timer(0.5f);
+		Timer timer = new Timer(time);
 		var src = Vector3.one * from;
 		var dst = Vector3.one * to;
 

@@ -200,7 +200,7 @@ public class RoadNavigation : MonoBehaviour {
 				
 				NavigationPoint newLane = GetMergePoint(targets[j].name + "- internal lane merge - ", root, internalSplit, rn, targets[j], internals);
 				
-				int offset = Mathf.Clamp(((j + targets.Count) - index) % (targets.Count) - 1, 0, internalPoint.laneCount);	
+				int offset = Mathf.Clamp(((j + targets.Count) - index) % (targets.Count) - 1, 0, internalPoint.laneCount - 1);	
 				
 
 				cxs.Add(new NavigationConnection(internalPoint, newLane, internalPoint.controlVector, newLane.controlVector, offset, newLane.laneCount - 1));	

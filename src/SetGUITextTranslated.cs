@@ -8,7 +8,7 @@ public class SetGUITextTranslated : MonoBehaviour {
 	
 	private System.Collections.IEnumerator Start()
 	{
-		translator = Languages.GetTranslator();
+		translator = Languages.GetTranslator(topic);
 		yield return Languages.WaitForTranslator();
 			
 		guiText.text = translator.Translate(id);

@@ -7,7 +7,7 @@ public class SmokeControl : MonoBehaviour {
 	void OnTriggerEnter(Collider c) {
 		if(c.gameObject.tag == "Enemy") {
 			AIObject ai = c.GetComponent<AIObject>();
-			if(ai != null)
+			if(ai != null && ai.state != AIState.disabled)
 				StartCoroutine("Stun", ai);
 		}
 	}

@@ -65,7 +65,7 @@ public class StrobeLight : ActivatedObject {
 			r.enabled = setactive;
 		}
 		
-		rotateOnUpdate = setactive;
+		rotateOnUpdate = setactive && rotate;
 		
 		if (setactive) StartCoroutine("Pulse");
 		else StopCoroutine("Pulse");

@@ -65,7 +65,7 @@ public class TransformTreeFrame {
             corresponder.position = t.position;
             corresponder.rotation = t.rotation;
 
-            Rigidbody rg = to.rigidbody;
+            Rigidbody rg = corresponder.rigidbody;
             if (rg != null)
             {
                 // Velocity is displacement over time, scaled: with a move of 0.1 between frames

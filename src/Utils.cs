@@ -628,7 +628,7 @@ public static class Utils
         {
             if (_empty == null)
             {
-                _empty = GUI.skin;
+                _empty = (GUISkin)UnityEngine.Object.Instantiate(GUI.skin);
                 _empty.customStyles = new GUIStyle[3];
 
                 _empty.customStyles[0] = new GUIStyle(GUIStyle.none);
@@ -679,6 +679,7 @@ public static class Utils
 
         bar.x = 0;
         bar.y = 0;
+        GUISkin skin = GUI.skin;
         GUI.skin = emptySkin;
 
         if (dir == DrainDirection.down || dir == DrainDirection.left)
@@ -691,6 +692,7 @@ public static class Utils
         }
         GUI.DrawTexture(bar, (Texture2D)barTexture);
         GUI.EndScrollView();
+        GUI.skin = skin;
     }
 
     public static Color GetColor(Material m)

@@ -40,6 +40,11 @@ public class VisibilitySystem : MonoBehaviour {
 
     public void UnsubscribePrey(Eyes e) {
         prey.Remove(e);
+        foreach (Eyes w in watchers) {
+            if (lookup[w].Remove(e)) {
+                w.OnExitView(e);
+            }
+        }
     }
 
     private IEnumerator UpdateVisibility() {

@@ -31,5 +31,9 @@ public class Wave
 
 	public void Reset ()
 	{
+		foreach (var s in spawnSets)
+		{
+			s.finished = false;
+		}
 	}
 }

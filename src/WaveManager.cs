@@ -48,6 +48,10 @@ public class WaveManager : MonoBehaviour
 	{
 		triggered = false;
 		finished = false;
+		foreach (var w in waves)
+		{
+			w.Reset ();
+		}
 	}
 
 	void DoSpawn (Wave w, Flock f)

@@ -110,6 +110,14 @@ public class AudioTests
         Engine.Run(20);
         Assert.InRange(track.volume, 0, 0.1f);
         Assert.False(track.isPlaying);
+
+        // Switched back within the fade, the track now meant to play goes on.
+        GameMusic.PlayMusic("level-theme");
+        Engine.Run(10);
+        GameMusic.PlayMusic("battle-theme");
+        Engine.Run(40);
+        Assert.True(battle.isPlaying);
+        Assert.False(track.isPlaying);
         Host.NoExceptions();
     }
 }

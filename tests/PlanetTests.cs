@@ -364,21 +364,25 @@ public class EnemyAITests
         Host.NoExceptions();
     }
 
-    [Fact]
-    public void AMeleeAndFleeEnemyFleesAfterItsHits()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void AMeleeAndFleeEnemyFleesAfterItsHits(bool animated)
     {
         Host.Reset();
         GameObject spider;
+        AIHostileMeleeAndFleeCombat fight = null;
         GameObject hero = Level(() => Spider(new Vector3(0, 0, 20), s =>
         {
-            AIHostileMeleeAndFleeCombat fight = s.AddComponent<AIHostileMeleeAndFleeCombat>();
+            fight = s.AddComponent<AIHostileMeleeAndFleeCombat>();
             fight.meleeRange = 2;
             fight.attackTime = 2;
             fight.fadeAnimation = true;
-            OneShots(s, "attack");
+            if (animated) OneShots(s, "attack");
+            else Object.DestroyImmediate(s.animation);
         }), out spider);
         MeleeWeapon claw = spider.GetComponentInChildren<MeleeWeapon>();
-        Assert.True(Engine.RunUntil(() => claw.lethal, 300));
+        Assert.True(Engine.RunUntil(() => animated ? claw.lethal : fight.hitting, 300));
         Assert.True(Engine.RunUntil(() => Vector3.Distance(spider.transform.position, hero.transform.position) > 8, 600));
         Assert.False(claw.lethal);
         Host.NoExceptions();
