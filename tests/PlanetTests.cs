@@ -304,6 +304,12 @@ public class EnemyAITests
         Engine.Step();
         Assert.Equal(stats.maxEnergy - 10 * GameSettings.GetDamageModifier(), stats.energy, 3);
 
+        // A pause leashes every enemy, and the resume lets them go again.
+        ControlHandler.SetIngameControls(false);
+        Assert.Equal(AIState.leash, ai.state);
+        ControlHandler.SetIngameControls(true);
+        Assert.Equal(AIState.idle, ai.state);
+
         // Hit enough, it dies and gives its XP.
         float xp = stats.experience;
         BulletBase shot = hero.AddComponent<BulletBase>();
@@ -340,27 +346,66 @@ public class EnemyAITests
         foreach (string c in clips) model.animation[c].wrapMode = WrapMode.ClampForever;
     }
 
+    /// <summary>A ranged enemy type with an attack clip and a shot of its own.</summary>
+    static void Spitter(GameObject s, string shot)
+    {
+        AIHostileRangedCombat fight = s.AddComponent<AIHostileRangedCombat>();
+        fight.shootRange = 12;
+        fight.fadeAnimation = true;
+        OneShots(s, "attack");
+        PlanetSpiderShot gun = s.AddComponent<PlanetSpiderShot>();
+        gun.shotSource = new GameObject("Mouth").transform;
+        gun.shotSource.parent = s.transform;
+        gun.shotSource.localPosition = Vector3.up;
+        gun.power = 60;
+        gun.shotPrefab = Levels.Shot(shot, 0.3f);
+    }
+
     [Fact]
     public void ARangedEnemyShootsTheHeroFromItsRange()
     {
         Host.Reset();
         GameObject spitter;
-        GameObject hero = Level(() => Spider(new Vector3(0, 0, 20), s =>
+        GameObject hero = Level(() =>
         {
-            AIHostileRangedCombat fight = s.AddComponent<AIHostileRangedCombat>();
-            fight.shootRange = 12;
-            fight.fadeAnimation = true;
-            OneShots(s, "attack");
-            PlanetSpiderShot gun = s.AddComponent<PlanetSpiderShot>();
-            gun.shotSource = new GameObject("Mouth").transform;
-            gun.shotSource.parent = s.transform;
-            gun.shotSource.localPosition = Vector3.up;
-            gun.power = 60;
-            gun.shotPrefab = Levels.Shot("Spit", 0.3f);
-        }), out spitter);
+            Spider(new Vector3(-4, 0, 24), s => Spitter(s, "Venom"));
+            return Spider(new Vector3(0, 0, 20), s => Spitter(s, "Spit"));
+        }, out spitter);
         CharacterStats stats = hero.GetComponent<CharacterStats>();
         Assert.True(Engine.RunUntil(() => stats.energy < stats.maxEnergy, 600));
         Assert.InRange(Vector3.Distance(spitter.transform.position, hero.transform.position), 6, 13);
+        // Each type fires from its own attack clip.
+        bool spit = false, venom = false;
+        Assert.True(Engine.RunUntil(() => (spit |= GameObject.Find("Spit(Clone)") != null) & (venom |= GameObject.Find("Venom(Clone)") != null), 600));
+        Host.NoExceptions();
+    }
+
+    [Fact]
+    public void SmokeStunsAnEnemyOnceWhateverTimesItEnters()
+    {
+        Host.Reset();
+        GameObject spider;
+        Level(() => Spider(new Vector3(0, 0, 20), s =>
+        {
+            s.AddComponent<AIHostileMeleeCombat>().meleeRange = 2;
+            s.AddComponent<AIDisabled>();
+        }), out spider);
+        AIObject ai = spider.GetComponent<AIObject>();
+        Assert.True(Engine.RunUntil(() => ai.state == AIState.hostile, 300));
+        SmokeControl smoke = new GameObject("Smoke").AddComponent<SmokeControl>();
+        smoke.stunTime = 2;
+        smoke.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+        smoke.transform.position = spider.transform.position;
+        Engine.Step();
+        Assert.Equal(AIState.disabled, ai.state);
+        // It drifts off and back over the stunned enemy.
+        smoke.transform.position += Vector3.right * 50;
+        Engine.Step();
+        smoke.transform.position = spider.transform.position;
+        Engine.Step();
+        Assert.True(Engine.RunUntil(() => ai.state == AIState.hostile, 120));
+        Engine.Run(60);
+        Assert.Equal(AIState.hostile, ai.state);
         Host.NoExceptions();
     }
 
