@@ -76,6 +76,8 @@ public class LevelHelperTests
             left.transform.parent = segment.transform;
             left.transform.position = new Vector3(50, 0, 45);
             left.transform.rotation = Quaternion.LookRotation(Vector3.back);
+            // The segment lies turned and tilted, so its connector faces away from its place.
+            segment.transform.rotation = Quaternion.Euler(20, 150, 10);
         });
         Engine.Run(3);
 
@@ -98,9 +100,16 @@ public class LevelHelperTests
         Assert.True(nearEnemy.enabled);
         Assert.False(farEnemy.enabled);
 
+        // Where A and B meet, the player stays in one group from poll to poll.
+        player.transform.position = new Vector3(0, 0, 10);
+        Engine.Run(70);
+        bool shown = c.affectedRenderers[0].enabled;
+        Assert.False(Engine.RunUntil(() => c.affectedRenderers[0].enabled != shown, 150));
+
         Assert.False(left.HasValidLinkTo(right));
         segment.Connect(left, right);
-        Assert.Equal(new Vector3(0, 0, 5), left.transform.position);
+        Assert.InRange(Vector3.Distance(new Vector3(0, 0, 5), left.transform.position), 0, 0.001f);
+        Assert.InRange(Vector3.Angle(Vector3.back, left.transform.forward), 0, 0.1f);
         Assert.True(left.HasValidLinkTo(right));
         Host.NoExceptions();
     }
