@@ -76,6 +76,12 @@ public class HudTests
         Assert.NotNull(Host.Drawn("Welcome"));
         Engine.Run(30);
         Assert.False(Popup.Visible);
+        // With no popup in the scene, the first Pop makes one on the main camera, and it shows.
+        Object.Destroy(Object.FindObjectOfType(typeof(Popup)));
+        Engine.Step();
+        Popup.Pop("Careful", 0.1f, 0.5f);
+        Engine.Run(5);
+        Assert.NotNull(Host.Drawn("Careful"));
         Host.NoExceptions();
     }
 }
