@@ -32,6 +32,7 @@ static class Host
         ClearStatic(typeof(Languages), "fonts");
         SetStatic(typeof(Languages), "_defaultFont", null);
         SetStatic(typeof(Languages), "runCount", 0);
+        SetStatic(typeof(Utils), "_empty", null);
         GameSettings.state = null;
         typeof(GameSettings).GetMethod("Relevel", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
         ControlHandler.SetIngameControls(true);

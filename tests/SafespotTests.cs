@@ -59,6 +59,8 @@ public class SafespotTests
         Engine.Run(3);
         CharacterStats stats = hero.GetComponent<CharacterStats>();
         stats.experience = 150;
+        // A construct of a later level may come without an icon.
+        ((AvailableConstructs)Object.FindObjectOfType(typeof(AvailableConstructs))).smoke[0].icon = null;
 
         Input.SetAxis("Vertical", 1);
         Assert.True(Engine.RunUntil(() => stats.spawnAt == spot, 200));
@@ -91,6 +93,8 @@ public class SafespotTests
         Engine.Run(3);
         Assert.NotNull(Host.Drawn("Ring energy: 50 / 100"));
         Assert.NotNull(Host.Drawn("Ring energy costs 42 XP"));
+        // The ring's bars leave the game's skin as it was.
+        Assert.NotNull(GUI.skin.FindStyle("verticalscrollbar"));
         stats.experience = 200;
         Host.PressButton("Switch");
         Host.PressButton("Switch");
