@@ -78,6 +78,31 @@ public class SpaceTests
         Host.NoExceptions();
     }
 
+    [Fact]
+    public void AMeteorFliesTurningAndIsPutBackWhenItsSegmentSwitchesOff()
+    {
+        Host.Reset();
+        InteractiveMeteor meteor = null;
+        Engine.Compose(() =>
+        {
+            new GameObject("Asteroids").AddComponent<AstroidFactory>().astroidPrefabs = new[] { Levels.Prefab("Rock", go => go.AddComponent<MeshRenderer>()) };
+            meteor = new GameObject("Meteor").AddComponent<InteractiveMeteor>();
+            meteor.transform.position = new Vector3(5, 0, 0);
+            meteor.transform.rotation = Quaternion.Euler(0, 45, 0);
+            meteor.moveDirection = Vector3.forward;
+            meteor.speed = 10;
+            meteor.rotationSpeed = 90;
+        });
+        Quaternion rotation = meteor.transform.rotation;
+        meteor.SendMessage("SetActive", true);
+        Engine.Run(10);
+        Assert.True(Quaternion.Angle(rotation, meteor.transform.rotation) > 1);
+        meteor.SendMessage("SetActive", false);
+        Assert.Equal(new Vector3(5, 0, 0), meteor.transform.position);
+        Assert.InRange(Quaternion.Angle(rotation, meteor.transform.rotation), 0, 0.01f);
+        Host.NoExceptions();
+    }
+
     static GameObject EelPrefab(GameObject zap)
     {
         return Levels.Prefab("Eel Segment", seg =>
