@@ -27,6 +27,10 @@ public class PlanetTests
         CharacterController cc = hero.GetComponent<CharacterController>();
         Assert.True(cc.isGrounded);
         Assert.NotNull(hero.GetComponent<LanveTixControllerJnD>().currentPolygon);
+        // A mesh switched off and on again is among the meshes the lookups walk.
+        mesh.enabled = false;
+        mesh.enabled = true;
+        Assert.Contains(mesh, NavigationMesh.allMeshes);
 
         Input.SetAxis("Vertical", 1);
         Engine.Run(60);
