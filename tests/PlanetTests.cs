@@ -31,6 +31,14 @@ public class PlanetTests
         mesh.enabled = false;
         mesh.enabled = true;
         Assert.Contains(mesh, NavigationMesh.allMeshes);
+        // A navigator kept on the mesh is put back at the edge it crossed, on the way to the polygon.
+        NavigatorBase held = new GameObject("Held").AddComponent<NavigatorBase>();
+        held.forceOnMesh = true;
+        held.position = new Vector3(0, 0, 20);
+        NavigationMesh.RegisterNavigator(held);
+        held.position = new Vector3(30, 0, 20);
+        Engine.Step();
+        Assert.InRange(held.position.x, 4.9f, 5.1f);
 
         Input.SetAxis("Vertical", 1);
         Engine.Run(60);
