@@ -181,6 +181,13 @@ public class MissionTests
         foreach (AIObject ai in spiders) ai.SendMessage("HitByBullet", shot);
         Assert.False(wave.completed);
         Assert.True(Engine.RunUntil(() => next.running, 300));
+
+        // Reset, the waves run again and wait for their new kills.
+        wave.manager.Reset();
+        wave.manager.Spawn();
+        Assert.True(Engine.RunUntil(() => group.spawned.Count == 2, 150));
+        Engine.Run(10);
+        Assert.False(wave.manager.isFinished);
         Host.NoExceptions();
     }
 
