@@ -39,12 +39,14 @@ public class RoadTests
             RoadNode corner2 = Node(roads.transform, "corner2", new Vector3(0, 0, 80), RoadCurveType.curved);
             RoadNode end1 = Node(roads.transform, "end1", new Vector3(-60, 0, 0), RoadCurveType.curved);
             RoadNode end2 = Node(roads.transform, "end2", new Vector3(190, 0, 80), RoadCurveType.curved);
-            junction.neighbours = new[] { straight, corner2, end1 };
+            RoadNode end3 = Node(roads.transform, "end3", new Vector3(0, 0, -60), RoadCurveType.curved);
+            junction.neighbours = new[] { straight, corner2, end1, end3 };
+            junction.laneCount = 4;
             straight.neighbours = new[] { junction, corner1 };
             corner1.neighbours = new[] { straight, round };
             round.neighbours = new[] { corner1, corner2, end2 };
             corner2.neighbours = new[] { round, junction };
-            nodes.AddRange(new[] { junction, straight, corner1, round, corner2, end1, end2 });
+            nodes.AddRange(new[] { junction, straight, corner1, round, corner2, end1, end2, end3 });
         });
         foreach (RoadNode n in nodes) n.Init();
         foreach (RoadNode n in nodes) n.Expand();
@@ -74,6 +76,8 @@ public class RoadTests
         // Each exit is linked to the neighbouring node's exit facing it.
         Assert.Contains(a.neighbours, c => c.to.sourceNode != nodes[1]);
         Assert.True(points.Length >= 14);
+        // The cross-road has four exits of four lanes and two inner lanes: every connection leaves from a lane that is there.
+        Assert.All(points.SelectMany(p => p.neighbours), c => Assert.InRange(c.fromLane, 0, c.from.laneCount - 1));
         Host.NoExceptions();
     }
 
