@@ -14,7 +14,7 @@ public class AIHostileRangedCombat : MonoBehaviour, AIStateScript
 	
 	float					combatRange;
 
-	// The attack clips given the Fire event in this level; several enemy types may have clips of their own.
+	// The attack clips given the Fire event in this level: each enemy type may have its own.
 	static System.Collections.Generic.List<AnimationClip> firingClips = new System.Collections.Generic.List<AnimationClip>();
 
 

@@ -131,9 +131,9 @@ public class AIObject : RangeBase, Targeter {
 	public static void ForceAllLeashed(bool leash) {
 		if(leash == forceLeashed) return;
 
-		// Coroutines are stopped first so no pending BackToHostile switch can pull an AI out of
-		// the leash state.
-		// The flag is set first so that the switches below are let through.
+		// The flag is set first so that the switches below are let through. Coroutines are stopped,
+		// and their poll marked as ended, so no pending BackToHostile switch can pull an AI out of
+		// the leash state and a later unreachable target starts a new poll.
 		forceLeashed = leash;
 		AIObject[] found = (AIObject[])GameObject.FindObjectsOfType(typeof(AIObject));
 		foreach(var a in found) {
