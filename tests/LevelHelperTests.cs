@@ -108,7 +108,7 @@ public class LevelHelperTests
 
         Assert.False(left.HasValidLinkTo(right));
         segment.Connect(left, right);
-        Assert.InRange(Vector3.Distance(new Vector3(0, 0, 5), left.transform.position), 0, 0.001f);
+        Assert.Equal(new Vector3(0, 0, 5), left.transform.position);
         Assert.InRange(Vector3.Angle(Vector3.back, left.transform.forward), 0, 0.1f);
         Assert.True(left.HasValidLinkTo(right));
         Host.NoExceptions();
