@@ -1,4 +1,4 @@
-// Job 23: audio by name, channels, music.
+// Audio by name, channels, music.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Job 1: boot and translations.
+// Boot and translations.
 using System.IO;
 using UnityEngine;
 using Xunit;

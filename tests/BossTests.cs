@@ -1,4 +1,4 @@
-// Job 16: the boss fight.
+// The boss fight.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Job 6: campaign progress kept by GameSettings.
+// Campaign progress kept by GameSettings.
 using UnityEngine;
 using Xunit;
 

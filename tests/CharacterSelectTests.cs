@@ -1,4 +1,4 @@
-// Job 4: character select, then the chosen hero in a level.
+// Character select, then the chosen hero in a level.
 using UnityEngine;
 using Xunit;
 

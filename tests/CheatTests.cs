@@ -1,4 +1,4 @@
-// Job 26: cheats and debug aids.
+// Cheats and debug aids.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Job 15: death, game over and planet victory.
+// Death, game over and planet victory.
 using UnityEngine;
 using Xunit;
 

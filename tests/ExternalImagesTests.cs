@@ -1,4 +1,4 @@
-// Job 24: external images fetched from local/img/ beside the page and applied.
+// External images fetched from local/img/ beside the page and applied.
 using System.IO;
 using System.IO.Compression;
 using UnityEngine;

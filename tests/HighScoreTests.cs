@@ -1,4 +1,4 @@
-// Job 7: high scores submitted through GameSettings to the score server stand-in.
+// High scores submitted through GameSettings to the score server stand-in.
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 22: HUD and texts.
+// HUD and texts.
 using System.Linq;
 using UnityEngine;
 using Xunit;

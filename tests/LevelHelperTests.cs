@@ -1,4 +1,4 @@
-// Job 28: level helpers at start.
+// Level helpers at start.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// What the levels' scenes hold, composed in code as their scene files would, for the job tests.
+// What the levels' scenes hold, composed in code as their scene files would, for the tests.
 using System.Linq;
 using UnityEngine;
 

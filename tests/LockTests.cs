@@ -1,4 +1,4 @@
-// Jobs 17 to 19: lockpick hook-up and the two lock minigames.
+// Lockpick hook-up and the two lock minigames.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Jobs 2 to 6: menu screens, options, character select, mission select and loading, campaign progress.
+// Menu screens, options, character select, mission select and loading, campaign progress.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Job 13: missions and hazards.
+// Missions and hazards.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Job 21: the pause menu.
+// The pause menu.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Jobs 10 to 12: planet movement and camera, constructs and items, enemy AI.
+// Planet movement and camera, constructs and items, enemy AI.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Job 20: the ring race.
+// The ring race.
 using UnityEngine;
 using Xunit;
 

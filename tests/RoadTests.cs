@@ -1,4 +1,4 @@
-// Job 27: the road network tool; and Bezier pieces as CurveObject joins them.
+// The road network tool; and Bezier pieces as CurveObject joins them.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

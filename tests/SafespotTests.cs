@@ -1,4 +1,4 @@
-// Job 14: the safespot shop.
+// The safespot shop.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Jobs 8 and 9: space flight and space combat.
+// Space flight and space combat.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Job 25: stereo 3D.
+// Stereo 3D.
 using UnityEngine;
 using Xunit;
 
