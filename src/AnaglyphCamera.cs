@@ -69,7 +69,7 @@ public class AnaglyphCamera : MonoBehaviour {
 	    float convergence;
 	    // Converts the vertical field of view from degrees to radians, and takes half its tangent
 	    // at the near plane as the half-height of the frustum.
-	    var fieldOfViewVertical = camera.fieldOfView / 180.0f * 3.141592653f;
+	    var fieldOfViewVertical = camera.fieldOfView / 180.0f * Mathf.PI;
 	    var aspectRatio = camera.aspect;
 	    factor = camera.nearClipPlane * Mathf.Tan(fieldOfViewVertical * 0.5f);
 	    // Shifts each frustum sideways by eyeDistance * near / focalDistance so both eyes' views

@@ -13,14 +13,14 @@ public class BulletControl : BulletBase {
     
     IEnumerator Start() {
         Timer timer = new Timer(lifeTime - fadeTime);
-        while ((bool)timer && !abort) {
+        while (timer && !abort) {
             yield return null;
         }
         timer = new Timer(fadeTime);
         Color startColor = Utils.GetColor(render.material);
         Color endColor = startColor;
         endColor.a = 0;
-        while ((bool)timer) {
+        while (timer) {
             Utils.SetColor(render.material, Color.Lerp(startColor, endColor, timer.progress));
             yield return null;
         }

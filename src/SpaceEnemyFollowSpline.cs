@@ -23,7 +23,7 @@ public class SpaceEnemyFollowSpline : MonoBehaviour {
 	
 	IEnumerator Blend(float duration) {
 		Timer timer = new Timer(duration);
-		while ((bool)timer) {
+		while (timer) {
 			blend = timer.progress;
 			yield return null;
 		}

@@ -47,7 +47,7 @@ public class SpaceEnemyHit : MonoBehaviour {
 		dst.a = targetAlpha;
 		
 		Timer t = new Timer(flashDuration / 3);
-		while ((bool)t) {
+		while (t) {
 			m.color = Color.Lerp(src, dst, t.progress);
 			yield return null;
 		}
@@ -59,7 +59,7 @@ public class SpaceEnemyHit : MonoBehaviour {
 		}
 		
 		t = new Timer(flashDuration / 3);
-		while ((bool)t) {
+		while (t) {
 			m.color = Color.Lerp(src, dst, 1 - t.progress);
 			yield return null;
 		}

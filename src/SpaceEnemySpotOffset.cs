@@ -13,7 +13,7 @@ public class SpaceEnemySpotOffset : SpaceEnemyOffset {
 	public void OnActivate() {
 		Vector2 newSpot = Vector2.zero;
 		if (spots.GetRandomSpot(this, out newSpot)) {
-			offset = (Vector3)newSpot;
+			offset = newSpot;
 			offset.z = Random.Range(-3f, 3f);
 				
 			Invoke("SwapSpot", firstAttack);
@@ -32,7 +32,7 @@ public class SpaceEnemySpotOffset : SpaceEnemyOffset {
 		}
 		Vector2 newSpot = Vector2.zero;
 		if (spots.GetRandomSpot(this, out newSpot)) {
-			offset = (Vector3)newSpot;
+			offset = newSpot;
 			offset.z = Random.Range(-6f, 6f);
 		}
 		Invoke("SwapSpot", Random.Range(attackMin, attackMax));

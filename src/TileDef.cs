@@ -115,7 +115,7 @@ public class TileDef
 				lerp = 1;
 			}
 			
-			float scaleOffset = 1.0f + (board.tilePulseScaleAdjustment * Mathf.Sin( (float)System.Math.PI * lerp ));
+			float scaleOffset = 1.0f + (board.tilePulseScaleAdjustment * Mathf.Sin( Mathf.PI * lerp ));
 			gameObject.transform.localScale = new Vector3( (board.tileWidth * scaleOffset), (board.tileHeight * scaleOffset), 0 );
 			gameObject.transform.localPosition = new Vector3( gameObject.transform.localPosition.x, gameObject.transform.localPosition.y, -scaleOffset + 1 );
 		}

@@ -66,7 +66,7 @@ public class WaveSpawnGroup : MonoBehaviour
 
 			foreach (var go in spawned)
 			{
-				if ((bool)go)
+				if (go)
 				{
 					continue;
 				}
