@@ -156,12 +156,10 @@ public class BelmeRen : MonoBehaviour {
 
     string CryptWB(string score, string level, string opt1, string opt2)
     {
-        string nauceus = 
+        string salted = 
             (key + gameID + username + score +
                 level + opt1 + opt2).ToLower() + hashkey;
-        string fork = Crypt(nauceus);
-
-        return fork;
+        return Crypt(salted);
     }
 
     string Crypt(string data)

@@ -62,8 +62,7 @@ public class Languages : MonoBehaviour{
 
     public static Translator GetTranslator(string subject){
         CheckOnline();
-        Translator translator = translators.ContainsKey(subject) ? translators[subject] : LoadTranslator(subject);
-        return translator;
+        return translators.ContainsKey(subject) ? translators[subject] : LoadTranslator(subject);
     }
 
     private static Translator LoadTranslator(string subject){

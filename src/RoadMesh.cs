@@ -688,8 +688,7 @@ public class RoadMesh : MonoBehaviour {
 
     public static RoadMesh GetRoadMeshForNode( RoadNode rn )
     {
-        RoadMesh rm = Utils.GetComponentInParents< RoadMesh >( rn.transform );
-        return rm;
+        return Utils.GetComponentInParents< RoadMesh >( rn.transform );
     }
 
     public List< Connection > AllOutsideConnections()

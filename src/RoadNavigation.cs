@@ -126,9 +126,7 @@ public class RoadNavigation : MonoBehaviour {
 		navpoint.transform.parent = root;
 		navpoint.transform.position = pos;
 	
-		NavigationPoint a = (NavigationPoint)navpoint.AddComponent(typeof(NavigationPoint));	
-		
-		return a;
+		return (NavigationPoint)navpoint.AddComponent(typeof(NavigationPoint));
 	}
 	
 	void ConnectRoundabout(NavigationPoint a, NavigationPoint b, RoadNode n, Transform root){	

@@ -81,15 +81,13 @@ public static class Utils
             return index;
         }
 
-        int c;
         int d;
         do
         {
             d = UnityEngine.Random.Range(a, b);
         } while (d == index);
 
-        c = d;
-        return c;
+        return d;
     }
 
     public static object PickRandom(this Array a)
