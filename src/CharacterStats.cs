@@ -370,7 +370,7 @@ public class CharacterStats : MonoBehaviour
     /// </summary>
     public void CleanUpAndGo()
     {
-        GameSettings.SumbitDeath(this);
+        GameSettings.SubmitDeath(this);
 
         if (spawnAt == null || SaveDesperoStatus.spawnAtEnd)
         {

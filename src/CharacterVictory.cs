@@ -91,7 +91,7 @@ public class CharacterVictory : MonoBehaviour {
 		
 	void Die ()
 	{
-		GameSettings.SumbitDeath(this.GetComponent<CharacterStats>());
+		GameSettings.SubmitDeath(this.GetComponent<CharacterStats>());
 
 		GameSettings.Lose();
 	}

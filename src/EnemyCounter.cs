@@ -15,24 +15,24 @@ public class EnemyCounter : MonoBehaviour
     public int maxAttacks = 1;
 
     private Dictionary<EnemyType,int> baskets;
-    private Dictionary<EnemyType,int> maxmimums;
+    private Dictionary<EnemyType,int> maximums;
     private int attackSpots;
 
     private void Awake()
     {
         baskets = new Dictionary<EnemyType, int>(types.Count);
-        maxmimums = new Dictionary<EnemyType, int>(types.Count);
+        maximums = new Dictionary<EnemyType, int>(types.Count);
         foreach(var kvp in types)
         {
             baskets.Add(kvp.type,0);
             int quantity = Mathf.CeilToInt(GameSettings.GetSpaceMissionEnemyCountModifier() * kvp.maximum);
-            maxmimums.Add(kvp.type,quantity);
+            maximums.Add(kvp.type,quantity);
         }
     }
 
     public bool CanAdd(EnemyType t)
     {
-        return baskets[t] < maxmimums[t];
+        return baskets[t] < maximums[t];
     }
 
     public void Add(EnemyType t)

@@ -48,7 +48,7 @@ public class GameSettings : MonoBehaviour
     public static Dictionary<Difficulty, CampaignSettings> state;
 
     // stored info relating to experience
-    static float deduceXP = 0;
+    static float deductXP = 0;
 
     // stored info relating to construct speed
     static float addSpeed = 0;
@@ -124,7 +124,7 @@ public class GameSettings : MonoBehaviour
         unlockedBonus = false;
         
 
-        deduceXP = 0;
+        deductXP = 0;
         addSpeed = 0;
         constructs.Clear();
     }
@@ -335,7 +335,7 @@ public class GameSettings : MonoBehaviour
         // make sure the state is loaded
         if (state == null) Load();
 
-        return state[difficulty].totalExperience - deduceXP;
+        return state[difficulty].totalExperience - deductXP;
     }
 
 
@@ -345,7 +345,7 @@ public class GameSettings : MonoBehaviour
         stats.experience -= amount;
         if (stats.experience < 0)
         {
-            deduceXP -= stats.experience;
+            deductXP -= stats.experience;
             stats.experience = 0;
         }
     }
@@ -432,7 +432,7 @@ public class GameSettings : MonoBehaviour
 		
         // persist stats
         state[difficulty].totalExperience += stats.experience;
-        state[difficulty].totalExperience -= deduceXP;
+        state[difficulty].totalExperience -= deductXP;
         state[difficulty].constructSpeed += addSpeed;
         state[difficulty].constructs = GameSettings.GetConstructs();
 
@@ -463,7 +463,7 @@ public class GameSettings : MonoBehaviour
     }
 
     // commit high score on death
-    public static void SumbitDeath(CharacterStats stats)
+    public static void SubmitDeath(CharacterStats stats)
     {
         BelmeRen.instance.SubmitScore((int)stats.experience, System.Array.IndexOf<string>(levels, Application.loadedLevelName), (int)difficulty, (int)state[difficulty].totalExperience);
     }

@@ -296,16 +296,16 @@ public class LanveTixPlanetShot : MonoBehaviour {
 			var componentVector = new Vector2(normalPlane.GetDistanceToPoint(pos), rightPlane.GetDistanceToPoint(pos));
 
 			float forwardComponent = (x - pos).magnitude;
-			float orthoganalComponent = componentVector.magnitude;
+			float orthogonalComponent = componentVector.magnitude;
 
 			//this is just trig
 			bool withinRange = forwardComponent < range;
 			bool beyondNearRange = forwardComponent > nearRange;
-			bool insideCone = orthoganalComponent < Mathf.Min(maximumRange, (forwardComponent + coneCutoff)*coneAngle);
+			bool insideCone = orthogonalComponent < Mathf.Min(maximumRange, (forwardComponent + coneCutoff)*coneAngle);
 
 			if (beyondNearRange && insideCone && withinRange) {
-				if (orthoganalComponent < minAngle) {
-					minAngle = orthoganalComponent;
+				if (orthogonalComponent < minAngle) {
+					minAngle = orthogonalComponent;
 					most = other;
 				}
 			}

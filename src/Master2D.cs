@@ -268,7 +268,7 @@ public class Master2D : MonoBehaviour {
 	/// Table Grid Extension. Grabs the style corresponding to the current cell. Use this for styling the raw rect.
 	/// </summary>
 	public static GUIStyle Style(string identifier, int column, int row) {
-		return instance.GetElement(identifier).tableSettings.GetSyle(column, row);
+		return instance.GetElement(identifier).tableSettings.GetStyle(column, row);
 	}
 
 	/// <summary>

@@ -83,7 +83,7 @@ public class RangeSystem : MonoBehaviour
         sleepers.Remove(s);
     }
 
-    public void UnsbscribeActivator(RangeEntity a)
+    public void UnsubscribeActivator(RangeEntity a)
     {
         activators.Remove(a);
     }

@@ -250,7 +250,7 @@ public class TableSettings
 	/// <summary>
 	/// Returns a GUIStyle at specified column and row.
 	/// </summary>
-	public GUIStyle GetSyle(int column, int row) {
+	public GUIStyle GetStyle(int column, int row) {
 		return styleBlend[column][row];
 	}
 	

@@ -24,19 +24,19 @@ public static class Utils
             Mathf.Abs(a.w - b.w) < 0.01f;
     }
 
-    public static bool ApproximatelyEqual(Quaternion a, Quaternion b, float threshhold)
+    public static bool ApproximatelyEqual(Quaternion a, Quaternion b, float threshold)
     {
-        return Mathf.Abs(a.x - b.x) < threshhold &&
-            Mathf.Abs(a.y - b.y) < threshhold &&
-            Mathf.Abs(a.z - b.z) < threshhold &&
-            Mathf.Abs(a.w - b.w) < threshhold;
+        return Mathf.Abs(a.x - b.x) < threshold &&
+            Mathf.Abs(a.y - b.y) < threshold &&
+            Mathf.Abs(a.z - b.z) < threshold &&
+            Mathf.Abs(a.w - b.w) < threshold;
     }
 
-    public static bool ApproximatelyEqual(Vector3 a, Vector3 b, float threshhold)
+    public static bool ApproximatelyEqual(Vector3 a, Vector3 b, float threshold)
     {
-        return Mathf.Abs(a.x - b.x) < threshhold &&
-            Mathf.Abs(a.y - b.y) < threshhold &&
-            Mathf.Abs(a.z - b.z) < threshhold;
+        return Mathf.Abs(a.x - b.x) < threshold &&
+            Mathf.Abs(a.y - b.y) < threshold &&
+            Mathf.Abs(a.z - b.z) < threshold;
     }
 
 
