@@ -46,7 +46,7 @@ public class LanveTixAnimation : MonoBehaviour {
     /// True while a jump is under way, and blocks StartJump. Land clears it, and so does entering
     /// stand or run.
     /// </summary>
-    private bool jumperz = false;
+    private bool isJumping = false;
 
 	public bool isGrounded
 	{
@@ -81,7 +81,7 @@ public class LanveTixAnimation : MonoBehaviour {
 	
 	private void StartJump()
 	{
-        if(jumperz)
+        if(isJumping)
             return;
 
         // A jump is allowed on the ground, or within 0.1 s of leaving it (releaseTime), but never
@@ -105,7 +105,7 @@ public class LanveTixAnimation : MonoBehaviour {
 
 	    lastJump = Time.time;
 
-	    jumperz = true;
+	    isJumping = true;
 	    anim["jump up"].speed = 0;
         anim.CrossFade("jump up", props.GetFadeInTime("jump up"));
         yield return new WaitForSeconds(props.GetFadeInTime("jump up"));
@@ -162,10 +162,10 @@ public class LanveTixAnimation : MonoBehaviour {
     }
 
 	/// <summary>
-	/// Clears jumperz first, so StartJump can start a new jump right after landing.
+	/// Clears isJumping first, so StartJump can start a new jump right after landing.
 	/// </summary>
 	IEnumerator Land() {
-        jumperz = false;
+        isJumping = false;
 		snd_land.PlayOnce(transform.position);
 		Instantiate(landingDustPrefab, transform.position, Quaternion.identity);
         anim.CrossFade("jump up", landFadeIn);
@@ -244,14 +244,14 @@ public class LanveTixAnimation : MonoBehaviour {
             }
             if(mag < minRunAnimationVelocity * Time.deltaTime) {
                 if(mode != AMode.stand) {
-                    jumperz = false;
+                    isJumping = false;
                     mode = AMode.stand;
 
                     anim.CrossFade(standAnim, props.GetFadeInTime(standAnim));
                 }
             } else if(mag >= minRunAnimationVelocity * Time.deltaTime) {
                 if(mode != AMode.run) {
-                    jumperz = false;
+                    isJumping = false;
                     StopCoroutine("StopRun");
                     mode = AMode.run;
                     // Restores the base speed in case the run clip's speed was left at zero.
@@ -282,10 +282,10 @@ public class LanveTixAnimation : MonoBehaviour {
     /// </summary>
     IEnumerator LaserHitEffect()
     {
-        GameObject piet = (GameObject) Instantiate(
+        GameObject zap = (GameObject) Instantiate(
                 zapRed, transform.position, transform.rotation);
-        piet.transform.parent = transform;
-        ZapLocal zl = piet.GetComponent<ZapLocal>();
+        zap.transform.parent = transform;
+        ZapLocal zl = zap.GetComponent<ZapLocal>();
         zl.target = transform.Find("Shield").transform;
 		
 		yield return new WaitForSeconds(0.2f);

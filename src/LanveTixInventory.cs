@@ -290,7 +290,7 @@ public class LanveTixInventory : MonoBehaviour {
 		}
 	}
 
-	void SetFres() {
+	void SetFresnelDirection() {
 		
 		Vector3 dir = transform.TransformDirection(new Vector3(1,2.25f, 0.25f));
 		shieldGraphic.material.SetVector("_FresnelDirection", dir);		
@@ -325,7 +325,7 @@ public class LanveTixInventory : MonoBehaviour {
 		while (timer && !interrupt) {
 			activeShield.transform.localScale = Vector3.Lerp(startScale, Vector3.one, timer.progress);
 			shieldGraphic.material.color = Color.Lerp(Color.clear, shieldColor, timer.progress);
-			SetFres();
+			SetFresnelDirection();
 			yield return null;
 		}
 
@@ -335,7 +335,7 @@ public class LanveTixInventory : MonoBehaviour {
 		shieldActive = true;
 		currentTimer = new Timer(shieldDuration);
 		while (currentTimer && !interrupt) {
-			SetFres();
+			SetFresnelDirection();
 			yield return null;
 		}
 		shieldActive = false;
@@ -344,7 +344,7 @@ public class LanveTixInventory : MonoBehaviour {
 		Color src = shieldGraphic.material.color;
 		while (timer) {
 			activeShield.transform.localScale = Vector3.Lerp(Vector3.one, startScale, timer.progress);
-			SetFres();
+			SetFresnelDirection();
 			shieldGraphic.material.color = Color.Lerp(src, Color.clear, timer.progress);
 			yield return null;
 		}

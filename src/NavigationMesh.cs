@@ -51,15 +51,15 @@ public class NavigationMesh : MonoBehaviour {
         selected.Initialize(this, neighbour, e);
     }
 
-    public void RemovePolygon(NavigationPolygon geezer) {
-        if (geezer == selected) {
+    public void RemovePolygon(NavigationPolygon polygon) {
+        if (polygon == selected) {
             selected = null;
         }
-        foreach (var e in geezer.privateEdges) {
+        foreach (var e in polygon.privateEdges) {
             RemoveEdge(e);
         }
         UpdateUsedVertices();
-        geezer.used = false;
+        polygon.used = false;
     }
 
     /// <summary>
