@@ -1,9 +1,8 @@
 /*
  * Every updateAfterSeconds (two by default), turns off all renderers of each "Enemy"-tagged
  * object that is at least hideFromDistance from the "Player", and turns them back on once it is
- * closer. Enemies and their
- * renderers are collected once in Awake, so objects tagged later are not handled, and destroyed
- * enemies are skipped.
+ * closer. Enemies and their renderers are collected once in Awake, so objects tagged later are
+ * not handled, and destroyed enemies are skipped.
  */
 using UnityEngine;
 using System.Collections;
